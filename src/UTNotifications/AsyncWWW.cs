@@ -1,0 +1,5 @@
+using UnityEngine.Networking;
+namespace UTNotifications 
+{   public static class JSON {     public static JSONNode Parse(string aJSON){  return JSONNode.Parse(aJSON);   } 
+}
+}
