@@ -94,12 +94,12 @@ public class AnalyticHelper : MonoBehaviour
     }
 
     /// <summary>
-    /// An open popup takes precedence over the screen under it. LOCATION_NAME.none means no popup
-    /// is open.
+    /// An open popup takes precedence over the screen under it. LOCATION_NAME.POPUP_CLOSE means no
+    /// popup is open.
     /// </summary>
     public string GetCurrentLocation()
     {
-        if (current_popup == LOCATION_NAME.none)
+        if (current_popup == LOCATION_NAME.POPUP_CLOSE)
         {
             return current_location.ToString();
         }
@@ -108,8 +108,8 @@ public class AnalyticHelper : MonoBehaviour
     }
 
     /// <summary>
-    /// Screen and popup are kept separately. Passing LOCATION_NAME.none with isPopup = true clears
-    /// the popup, so the screen is reported again.
+    /// Screen and popup are kept separately. Passing LOCATION_NAME.POPUP_CLOSE with isPopup = true
+    /// clears the popup, so the screen is reported again.
     /// </summary>
     public void SetCurrentLocation(LOCATION_NAME location, bool isPopup = false)
     {
@@ -122,7 +122,7 @@ public class AnalyticHelper : MonoBehaviour
             current_location = location;
         }
 
-        if (current_popup != LOCATION_NAME.none)
+        if (current_popup != LOCATION_NAME.POPUP_CLOSE)
         {
             Screen(location);
         }
@@ -369,7 +369,7 @@ public class AnalyticHelper : MonoBehaviour
     {
         Dictionary<string, object> param = GetDefaultParam();
         param.Add("level", level);
-        LogEvent("game_continue", param);
+        LogEvent("game_replay", param);
     }
 
     public static void GameResult(int level, int score, int gold)

@@ -111,8 +111,9 @@ public class Bullet : MonoBehaviour
             GameController.Instance.isPlaying = false;
             GameController.Instance.RemoveBullet(this);
             this.Recycle();
-            // Every other bullet in flight is cleared as well, since the run is over.
-            for (int i = 0; i < GameController.Instance.allBullets.Count; i++)
+            // All the other bullets in flight are cleared as well, since the run is over. The list is
+            // walked backwards, because removing a bullet shifts the ones after it.
+            for (int i = GameController.Instance.allBullets.Count - 1; i >= 0; i--)
             {
                 Bullet courBullet = null;
                 if (GameController.Instance.allBullets[i] != this)

@@ -312,14 +312,6 @@ public enum VIDEOREWARD
 	SKIPABLE_ENDGAME,
 }
 
-public enum Click_Show
-{
-	request,
-	click,
-	show,
-	finish
-}
-
 /// <summary>
 /// NONE is 0, so an unset Currency means NONE; new members go at the end to keep the others'
 /// numbers.

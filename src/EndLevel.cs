@@ -126,6 +126,8 @@ public class EndLevel : SettingUI
 
 				objWin.SetActive(true);
 				objLose.SetActive(false);
+
+				RateUs.CheckAndOpenRate();
 			} else {
 				SoundManager.instance.Play(SoundKey.DEFEAT);
 				if (score > PlayerData.GetMaxScore()) {

@@ -184,6 +184,7 @@ public class GameController : MonoBehaviour
 
         levelData = DataController.GetLevelDataById(level);
         GSetting.CurrLevelData = levelData;
+        GSetting.StartPlayTime = GameTime.GetTime();
 
         if (levelData == null)
         {

@@ -63,6 +63,11 @@ public class HomeController : MonoBehaviour
             SuperpoweredSDK.Instance.LoadMusic(UISupport.GetStreamingPath() + "Songs/" + "0" + ".mp3", false, true);
         }
 
+        if (RemoteCfg.GetInt(RemoteKey.ForceUpdate) == 1 || RemoteCfg.GetInt(RemoteKey.ForceUpdate) == 2)
+        {
+            UISupport.Instance.ShowPopup(UISupport.POPUP_FORCE_UPDATE, 0);
+        }
+
         // The gift marker starts hidden while the unlock time is still in the future.
         if (PlayerData.DTimeToUTime(DateTime.Now) < PlayerData.GetEarnCoinByTime())
         {
@@ -111,17 +116,16 @@ public class HomeController : MonoBehaviour
 
     string TimeToString(int time)
     {
-        // Example: 3725 seconds gives h=1, m=2, s=5 and shows "01:02"; seconds are shown only when
-        // h is negative.
+        // Example: 3725 seconds gives h=1, m=2, s=5 and shows "01:02"; under an hour, 125 seconds
+        // gives h=0 and shows minutes and seconds, "02:05".
         int h = time / 3600;                     // Int division
         int m = (time - h * 3600) / 60;          // Int division
         int s = time - h * 3600 - m * 60;
 
         string result = string.Empty;
 
-        // h is negative only for a negative time; the branch taken for a normal countdown shows
-        // hours and minutes, not seconds.
-        if (h < 0)
+        // Hours and minutes while an hour or more is left; minutes and seconds under an hour.
+        if (h <= 0)
         {
             if (m < 10)
                 result += "0" + m.ToString();

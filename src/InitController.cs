@@ -98,7 +98,7 @@ public class InitController : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-
+        GameTime.StartTimer();
     }
 
     void OnLoadRemoteConfigDone()
@@ -115,6 +115,9 @@ public class InitController : MonoBehaviour
         AdsManager.instance.Init();
 
         PlayerData.Instance.LoadAllValue();
+
+        Configuration.instance.GameLoaded();
+        StartGame();
     }
 
     public void StartGame()

@@ -91,6 +91,10 @@ public class RateUs : PopupUI
     {
         bool case0 = (PlayerPrefs.GetInt(Constants.RATE_US_IS_DONE, 0)==0);
         bool case1 = (PlayerPrefs.GetInt(Constants.RATE_US_IS_DONE, 0) == 1);
+        if (case0 || case1)
+        {
+            UISupport.Instance.ShowPopup(UISupport.POPUP_RATE_US, 0);
+        }
     }
 
     public static string GetAppUrl()

@@ -297,7 +297,7 @@ public class SuperpoweredSDK : MonoBehaviour
         this.coroutine = StartCoroutine(_SmoothStop(sec));
     }
 
-    public void SmoothPlay(float sec)
+    public void SmoothPlay(float sec = 0.5f)
     {
         if (coroutine != null)
             StopCoroutine(coroutine);

@@ -21,6 +21,8 @@ public class UISupport : MonoBehaviour
     public const string POPUP_NOTICE_MESSAGE = "NoticeMessage";
     public const string POPUP_SYSTEM_MESSAGE = "SystemMessage";
     public const string POPUP_NOT_ENOUGH_GOLD = "NotEnoughGold";
+    public const string POPUP_FORCE_UPDATE = "ForceUpdate";
+    public const string POPUP_RATE_US = "RateUs";
     public Camera uiCamera;
 
     public GameObject header;
@@ -45,6 +47,15 @@ public class UISupport : MonoBehaviour
             Instance = this;
         }
         DontDestroyOnLoad(this.gameObject);
+    }
+
+    private void Update()
+    {
+        // The back key opens the pause popup.
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            ShowPopup(POPUP_PAUSE, 0);
+        }
     }
 
     public void UpdateCurrency()
@@ -105,6 +116,12 @@ public class UISupport : MonoBehaviour
             case POPUP_NOT_ENOUGH_GOLD:
                 NotEnoughGold notEnoughGold = clone.GetComponent<NotEnoughGold>();
                 notEnoughGold.Init();
+                break;
+            case POPUP_FORCE_UPDATE:
+                clone.GetComponent<ForceUpdate>().Init();
+                break;
+            case POPUP_RATE_US:
+                clone.GetComponent<RateUs>().Init();
                 break;
         }
     }

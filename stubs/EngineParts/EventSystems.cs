@@ -1,0 +1,18 @@
+// Stand-in for UnityEngine.EventSystems (EventSystem.current, PointerEventData), not the real engine.
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : MonoBehaviour
+    {
+        public static EventSystem current { get; set; }
+
+        private void OnEnable() { current = this; }
+        private void OnDisable() { if (current == this) current = null; }
+    }
+
+    public class PointerEventData
+    {
+        public Vector2 delta { get; set; }
+        public Vector2 position { get; set; }
+        public PointerEventData(EventSystem eventSystem) { }
+    }
+}

@@ -1,0 +1,41 @@
+// Stand-in for UnityEngine Sprite, Texture2D and UnityEngine.U2D.SpriteAtlas (blank, sized), not the real engine.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Texture2D : Object
+    {
+        public int width { get; }
+        public int height { get; }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class Sprite : Object
+    {
+        public Rect rect { get; set; }
+        public Texture2D texture { get; set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, rect = rect };
+        }
+    }
+}
+
+namespace UnityEngine.U2D
+{
+    public class SpriteAtlas : Object
+    {
+        private readonly List<Sprite> sprites = new List<Sprite>();
+        public int spriteCount => sprites.Count;
+
+        // Stand-in only: the host fills the atlas.
+        public void Add(Sprite sprite) { sprites.Add(sprite); }
+
+        public Sprite GetSprite(string name)
+        {
+            foreach (var s in sprites) if (s != null && s.name == name) return s;
+            return null;
+        }
+    }
+}
