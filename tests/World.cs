@@ -31,11 +31,30 @@ public sealed class World
             {
                 if (type.ContainsGenericParameters || engineNamespaces.Contains(type.Namespace)) continue;
                 foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (!f.IsLiteral && !f.IsInitOnly) statics[f] = f.GetValue(null);
+                    if (!f.IsLiteral) statics[f] = f.IsInitOnly ? Copy(f.GetValue(null)) : f.GetValue(null);
             }
         }
         foreach (var (f, value) in statics)
-            f.SetValue(null, value is ICollection && !(value is Array) ? Activator.CreateInstance(value.GetType()) : value);
+        {
+            var current = f.GetValue(null);
+            if (f.IsInitOnly && current is IList list) { list.Clear(); foreach (var v in (IList)value) list.Add(v); }
+            else if (f.IsInitOnly && current is IDictionary dict) { dict.Clear(); foreach (DictionaryEntry e in (IDictionary)value) dict[e.Key] = e.Value; }
+            else if (!f.IsInitOnly) f.SetValue(null, Fresh(value));
+        }
+    }
+
+    static object Copy(object value)
+    {
+        if (value is IDictionary dict) return new Hashtable(dict);
+        if (value is IList list && !(value is Array)) return new ArrayList(list);
+        return value;
+    }
+
+    // A new object in the state its class starts with, for the stand-ins' service objects and lists.
+    static object Fresh(object value)
+    {
+        if (value == null || value is string || value is Delegate || value is Array || value is UnityEngine.Object || value.GetType().IsValueType) return value;
+        try { return Activator.CreateInstance(value.GetType(), true); } catch (MissingMethodException) { return value; }
     }
 
     public static World Start(bool release = false, string remote = null, string saveDir = null)

@@ -103,7 +103,31 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) Step();
         }
 
+        // Task continuations that game code schedules during a frame (ContinueWith) run on the frame
+        // loop after Update, as Unity's main-thread dispatch does, not on a worker thread.
+        sealed class MainThread : System.Threading.Tasks.TaskScheduler
+        {
+            readonly List<System.Threading.Tasks.Task> queue = new List<System.Threading.Tasks.Task>();
+            protected override void QueueTask(System.Threading.Tasks.Task task) { lock (queue) queue.Add(task); }
+            protected override bool TryExecuteTaskInline(System.Threading.Tasks.Task task, bool queued) => !queued && TryExecuteTask(task);
+            protected override IEnumerable<System.Threading.Tasks.Task> GetScheduledTasks() { lock (queue) return queue.ToArray(); }
+            public void RunPending()
+            {
+                System.Threading.Tasks.Task[] due;
+                lock (queue) { due = queue.ToArray(); queue.Clear(); }
+                foreach (var t in due) TryExecuteTask(t);
+            }
+        }
+        static readonly MainThread mainThread = new MainThread();
+
         public static void Step()
+        {
+            var frame = new System.Threading.Tasks.Task(Frame);
+            frame.RunSynchronously(mainThread);
+            if (frame.IsFaulted) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Throw(frame.Exception.InnerException);
+        }
+
+        static void Frame()
         {
             Time.BeginFrame();
             Input.BeginFrame();
@@ -116,6 +140,7 @@ namespace UnityEngine
             RunRoutines(true);
             RunStarts();
             RunPhase(c => c.cb.Update);
+            mainThread.RunPending();
             RunInvokes();
             RunRoutines(false);
             RunPhase(c => c.cb.LateUpdate);
