@@ -44,7 +44,9 @@ public class HostWorld
             case "click":
                 var button = Topmost<Button>(arg);
                 if (button == null) Engine.Print("no button " + arg);
-                else if (button.interactable) button.onClick.Invoke();
+                // As Unity's event system does, an exception in a click is logged and play goes on.
+                else if (button.interactable)
+                    try { button.onClick.Invoke(); } catch (Exception e) { Debug.LogException(e); }
                 Engine.Step();
                 break;
             case "hold":

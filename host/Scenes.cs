@@ -117,7 +117,8 @@ public class Scenes
     void BuildHome()
     {
         var canvas = Canvas("HomeCanvas");
-        Image("Background", canvas.transform, 0, 0, 720, 1280).gameObject.AddComponent<SetScreenRect>().rectType = RectType.FILL;
+        // Backgrounds are left at the Image's own size: SetScreenRect sizes them to the screen.
+        Image("Background", canvas.transform).gameObject.AddComponent<SetScreenRect>().rectType = RectType.FILL;
 
         var glow = Image("Glow", canvas.transform, 0, -100, 400, 400);
         glow.gameObject.AddComponent<RotateObject>();
@@ -157,7 +158,7 @@ public class Scenes
         var game = Node("GameController", canvas.transform, 0, 0, 720, 1280).AddComponent<GameController>();
         var t = game.transform;
 
-        game.sprBackground = Image("Background", t, 0, 0, 720, 1280);
+        game.sprBackground = Image("Background", t);
         game.sprBackground.gameObject.AddComponent<SetScreenRect>().rectType = RectType.FIT;
         game.sprLauncher = Image("Launcher", t, 0, -520, 160, 160);
 
@@ -240,7 +241,8 @@ public class Scenes
 
     void BuildSettings(Transform parent)
     {
-        var settings = Popup<Settings>("Settings", parent, true);
+        // Its own BtnCloseSub closes it (and brings the gold bar back); no common BtnClose.
+        var settings = Popup<Settings>("Settings", parent, false);
         var w = settings.transform.Find("Window");
         settings.sliderSound = Node("SliderSound", w, 0, 200).AddComponent<Slider>();
         settings.sliderMusic = Node("SliderMusic", w, 0, 100).AddComponent<Slider>();
@@ -393,6 +395,9 @@ public class Scenes
         Button("BtnYes", w, -150, -200);
         Button("BtnNo", w, 150, -200);
         Button("DontAsk", w, 0, -320);
+
+        // Made assets once their children are in, so no child stays a live scene object.
+        foreach (PopupUI popup in new PopupUI[] { notice, pause, gold, update, rate }) Engine.MakePrefab(popup.gameObject);
     }
 
     static T PopupPrefab<T>(string name, bool closeButton) where T : PopupUI
@@ -401,7 +406,6 @@ public class Scenes
         Window(go, closeButton);
         var popup = go.AddComponent<T>();
         popup.hasBtnClose = closeButton;
-        Engine.MakePrefab(go);
         Resources.Register("Prefabs/Popup/" + name, go);
         return popup;
     }

@@ -373,6 +373,7 @@ public class CannonShop : SettingUI
             PlayerData.SetGold(PlayerData.GetGold() - gold);
             PlayerData.UnlockCannon(currId);
             btnBuyAds.gameObject.SetActive(false);
+            btnBuyFree.gameObject.SetActive(false);
             btnBuyGold.gameObject.SetActive(false);
             btnSelect.gameObject.SetActive(true);
         }
@@ -396,6 +397,7 @@ public class CannonShop : SettingUI
         UISupport.Instance.OnPayItemFinish(currItem);
         PlayerData.UnlockCannon(currId);
         btnBuyAds.gameObject.SetActive(false);
+        btnBuyFree.gameObject.SetActive(false);
         btnBuyGold.gameObject.SetActive(false);
         btnSelect.gameObject.SetActive(true);
     }

@@ -832,7 +832,8 @@ public class GameController : MonoBehaviour
 
         ExploreAll();
 
-        Vibration.Vibrate(1000);
+        if (PlayerData.IsActiveVibrate())
+            Vibration.Vibrate(1000);
 
         yield return new WaitForSeconds(1f);
 

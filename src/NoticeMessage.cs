@@ -62,8 +62,8 @@ public class NoticeMessage : PopupUI
             else if (lbMessage.text == LocalizationManager.instance.GetString("REWARD_VIDEO_UNAVAILABLE") || lbMessage.text == LocalizationManager.instance.GetString("REWARD_VIDEO_SKIP") || lbMessage.text.Contains("VideoError:"))
             {
                 // After a failed or skipped rewarded video, the continue-play countdown is
-                // restarted if that window is open.
-                if (ContinuePlay.Instance.window.gameObject.activeSelf)
+                // restarted if that window is open (there is none outside a game).
+                if (ContinuePlay.Instance && ContinuePlay.Instance.window.gameObject.activeSelf)
                 {
                     ContinuePlay.Instance.objBomFire.SetActive(true);
                     ContinuePlay.Instance.isCount = true;

@@ -57,12 +57,12 @@ public sealed class World
         try { return Activator.CreateInstance(value.GetType(), true); } catch (MissingMethodException) { return value; }
     }
 
-    public static World Start(bool release = false, string remote = null, string saveDir = null)
+    public static World Start(bool release = false, string remote = null, string saveDir = null, bool test = false)
     {
         ResetStatics();
         var world = new World(saveDir ?? Directory.CreateTempSubdirectory("rings").FullName);
         Engine.Echo = false;
-        world.Host.Start(new HostOptions { Release = release, SaveDir = world.SaveDir, RemoteConfigFile = remote });
+        world.Host.Start(new HostOptions { Release = release, Test = test, SaveDir = world.SaveDir, RemoteConfigFile = remote });
         Assert.Equal("Home", Engine.ActiveScene);
         return world;
     }
