@@ -32,6 +32,8 @@ public class Scenes
     void BuildInit()
     {
         BuildPrefabs();
+        // The overlay canvas with the in-game console first, so the console sees every log line.
+        BuildUISupport();
 
         var init = new GameObject("InitController").AddComponent<InitController>();
         init.isRelease = options.Release;
@@ -56,7 +58,6 @@ public class Scenes
         new GameObject("SuperpoweredSDK").AddComponent<SuperpoweredSDK>();
 
         var support = new GameObject("GameSupport").AddComponent<GameSupport>();
-        var sprites = new List<Sprite>();
         support.allBackgrounds = new Sprite[ThemeCount];
         support.allLaunchers = new Sprite[ThemeCount];
         support.allCircles = new Sprite[ThemeCount * 4];
@@ -69,12 +70,9 @@ public class Scenes
             for (int k = 0; k < 4; k++) support.allCircles[t * 4 + k] = Sprite("ring_" + (k + 1), 300 + 100 * k, 300 + 100 * k);
             support.allWalls[t * 2] = Sprite("wall_a", 700, 700);
             support.allWalls[t * 2 + 1] = Sprite("wall_b", 800, 800);
-            for (int i = 0; i < 4; i++) sprites.Add(Sprite("frag_" + t + "_" + i, 20, 20));
         }
         support.allBulletPrefabs = bulletPrefabs;
         support.allFirePrefabs = firePrefabs;
-
-        BuildUISupport(sprites);
 
         var flat = new GameObject("FlatEffect").AddComponent<FlatEffect>();
         flat.goldPrefab = Node("Coin", null);
@@ -82,8 +80,11 @@ public class Scenes
         Engine.MakePrefab(flat.goldPrefab);
     }
 
-    void BuildUISupport(List<Sprite> fragments)
+    void BuildUISupport()
     {
+        var fragments = new List<Sprite>();
+        for (int t = 0; t < ThemeCount; t++)
+            for (int i = 0; i < 4; i++) fragments.Add(Sprite("frag_" + t + "_" + i, 20, 20));
         var canvas = Canvas("UISupport");
         var ui = canvas.AddComponent<UISupport>();
         var uiSprites = new List<Sprite> { Sprite("boss", 150, 150), Sprite("bom", 150, 150), Sprite("icon_back", 80, 80), Sprite("icon_go_home", 80, 80) };
