@@ -44,17 +44,6 @@ namespace Firebase.RemoteConfig
         public string StringValue { get { return value ?? ""; } }
         public double DoubleValue { get { return Convert.ToDouble(StringValue, CultureInfo.InvariantCulture); } }
         public long LongValue { get { return Convert.ToInt64(StringValue, CultureInfo.InvariantCulture); } }
-
-        public bool BooleanValue
-        {
-            get
-            {
-                string s = StringValue.ToLowerInvariant();
-                if (new[] { "1", "true", "t", "yes", "y", "on" }.Contains(s)) return true;
-                if (new[] { "0", "false", "f", "no", "n", "off", "" }.Contains(s)) return false;
-                throw new FormatException("not a boolean: " + StringValue);
-            }
-        }
     }
 
     public static class FirebaseRemoteConfig
