@@ -23,7 +23,6 @@ namespace UnityEngine
         static readonly List<Component> startQueue = new List<Component>();
         static readonly List<Coroutine> routines = new List<Coroutine>();
         static readonly List<(Object obj, double at)> toDestroy = new List<(Object, double)>();
-        static readonly List<(MonoBehaviour owner, string method, double at, int frame)> invokes = new List<(MonoBehaviour, string, double, int)>();
         static readonly List<GameObject> built = new List<GameObject>();
         static string pendingScene;
         static bool building, beforeFixedPass, firstFrame = true;
@@ -47,7 +46,7 @@ namespace UnityEngine
             }
             foreach (var r in routines) r.done = true;
             objects.Clear(); updaters.Clear(); startQueue.Clear(); routines.Clear();
-            toDestroy.Clear(); invokes.Clear(); built.Clear(); scenes.Clear();
+            toDestroy.Clear(); built.Clear(); scenes.Clear();
             pendingScene = null; building = false; beforeFixedPass = false; firstFrame = true;
             ActiveScene = ""; QuitRequested = false;
             lock (printLock) Output.Clear();
@@ -76,25 +75,6 @@ namespace UnityEngine
         {
             t.go.prefab = true;
             foreach (var ch in t.children) MarkPrefab(ch);
-        }
-
-        // Stand-in only: builds a prefab with every callback held back while `build` runs (no Awake on the asset).
-        public static GameObject Prefab(Func<GameObject> build)
-        {
-            bool was = building;
-            int mark = built.Count;
-            building = true;
-            GameObject go;
-            try { go = build(); }
-            finally { building = was; }
-            MakePrefab(go);
-            if (!was)
-            {
-                var made = built.GetRange(mark, built.Count - mark);
-                built.RemoveRange(mark, built.Count - mark);
-                foreach (var g in made) { g.pending = false; RefreshOwn(g); }
-            }
-            return go;
         }
 
         public static void Run(float seconds)
@@ -141,7 +121,6 @@ namespace UnityEngine
             RunStarts();
             RunPhase(c => c.cb.Update);
             mainThread.RunPending();
-            RunInvokes();
             RunRoutines(false);
             RunPhase(c => c.cb.LateUpdate);
             RunPhase(c => c.cb.OnGUI);
@@ -406,7 +385,7 @@ namespace UnityEngine
             foreach (var ch in t.children) Subtree(ch, into);
         }
 
-        // ---------- coroutines and Invoke ----------
+        // ---------- coroutines ----------
         internal const int WaitNext = 0, WaitSeconds = 1, WaitFixed = 2, WaitRoutine = 3;
 
         internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator e)
@@ -483,23 +462,6 @@ namespace UnityEngine
                 if (ready) Advance(r);
             }
             routines.RemoveAll(r => r.done);
-        }
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float t) =>
-            invokes.Add((owner, method, Time.timeD + t, Time.frameCount));
-
-        static void RunInvokes()
-        {
-            for (int i = 0; i < invokes.Count; i++)
-            {
-                var (owner, method, at, frame) = invokes[i];
-                if (frame >= Time.frameCount || Time.timeD + 1e-6 < at) continue;
-                invokes.RemoveAt(i--);
-                if (owner.destroyed) continue;
-                var m = Method(owner.GetType(), method, Type.EmptyTypes);
-                if (m is null) Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + method + " couldn't be called.");
-                else Call(owner, m);
-            }
         }
 
         // ---------- SendMessage ----------

@@ -33,8 +33,6 @@ namespace UnityEngine
         public override int GetHashCode() => instanceId;
 
         public static void Destroy(Object obj) => Engine.DestroyLater(obj, 0f);
-        public static void Destroy(Object obj, float t) => Engine.DestroyLater(obj, t);
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.go;
@@ -47,8 +45,6 @@ namespace UnityEngine
             (T)Engine.Clone(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Engine.Clone(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Engine.Clone(original, parent, true, position, rotation);
 
         internal Object ShallowCopy() { var o = (Object)MemberwiseClone(); o.instanceId = --lastId; return o; }
 
@@ -68,7 +64,6 @@ namespace UnityEngine
             }
             return list.ToArray();
         }
-        public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.FindAll(type)).ToArray();
     }
 
     public sealed class GameObject : Object
@@ -78,7 +73,6 @@ namespace UnityEngine
         internal bool active = true, dontDestroy, prefab, pending, dying;
         string tagName = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
         public GameObject(string name, params Type[] components)
             : this(name, Array.Exists(components, t => typeof(RectTransform).IsAssignableFrom(t)))
@@ -111,14 +105,12 @@ namespace UnityEngine
             Engine.Refresh(this);
         }
 
-        public bool CompareTag(string t) => tagName == t;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
             if (destroyed) return null;
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                foreach (var req in new[] { rc.m_Type0 })
                 {
                     if (req is null) continue;
                     if (req == typeof(RectTransform)) UseRectTransform();
@@ -164,12 +156,6 @@ namespace UnityEngine
             foreach (var c in comps) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (var c in comps) if (!c.destroyed && c is T t) list.Add(t);
-            return list.ToArray();
-        }
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var all = GetComponentsInChildren<T>(includeInactive);
@@ -195,7 +181,6 @@ namespace UnityEngine
             return default;
         }
 
-        public void SendMessage(string methodName) => Engine.SendMessage(this, methodName, null, false);
         public void SendMessage(string methodName, object value) => Engine.SendMessage(this, methodName, value, true);
 
         public static GameObject Find(string name)
@@ -219,16 +204,10 @@ namespace UnityEngine
 
         public GameObject gameObject => go;
         public Transform transform => go.tf;
-        public string tag { get => go.tag; set => go.tag = value; }
-        public bool CompareTag(string t) => go.CompareTag(t);
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public void SendMessage(string methodName) => go.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -239,7 +218,6 @@ namespace UnityEngine
             get => isEnabled;
             set { if (isEnabled == value) return; isEnabled = value; if (go is not null) Engine.RefreshComp(this); }
         }
-        public bool isActiveAndEnabled => isEnabled && go is not null && go.Live;
     }
 
     public class MonoBehaviour : Behaviour
@@ -264,11 +242,6 @@ namespace UnityEngine
         {
             foreach (var r in routines.ToArray()) if (ReferenceEquals(r.e, routine)) Engine.StopRoutine(r);
         }
-        public void StopAllCoroutines()
-        {
-            foreach (var r in routines.ToArray()) Engine.StopRoutine(r);
-        }
-        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
         public static void print(object message) => Debug.Log(message);
     }
 

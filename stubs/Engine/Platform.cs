@@ -12,59 +12,44 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double timeD, unscaledD;
+        internal static double timeD;
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; private set; }
         public static float time => (float)timeD;
-        public static float unscaledTime => (float)unscaledD;
         public static float deltaTime => 0.02f * timeScale;
         public static float unscaledDeltaTime => 0.02f;
-        public static float realtimeSinceStartup => (float)unscaledD;
 
-        internal static void Reset() { timeD = unscaledD = 0; timeScale = 1f; fixedDeltaTime = 0.02f; frameCount = 0; }
+        internal static void Reset() { timeD = 0; timeScale = 1f; fixedDeltaTime = 0.02f; frameCount = 0; }
         internal static void BeginFrame()
         {
             frameCount++;
             timeD += 0.02 * timeScale;
-            unscaledD += 0.02;
         }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        Mouse0 = 323, Mouse1, Mouse2,
+        Escape = 27, N = 110, Mouse0 = 323,
     }
 
     public static class Input
     {
-        static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
-        static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>();
-
-        // Stand-in: set by the host as the player's finger / mouse (screen pixels, origin bottom-left).
-        public static Vector3 mousePosition { get; set; }
-        public static int touchCount => held[0] ? 1 : 0;
+        static readonly bool[] held = new bool[3], down = new bool[3];
+        static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>();
 
         public static bool GetMouseButton(int button) => held[button];
-        public static bool GetMouseButtonDown(int button) => down[button];
-        public static bool GetMouseButtonUp(int button) => up[button];
-        public static bool GetKey(KeyCode key) => keysDown.Contains(key) || (key >= KeyCode.Mouse0 && held[key - KeyCode.Mouse0]);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key) || (key >= KeyCode.Mouse0 && down[key - KeyCode.Mouse0]);
-        public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key) || (key >= KeyCode.Mouse0 && up[key - KeyCode.Mouse0]);
 
-        // Stand-in: press or release a mouse button; the Down/Up flag holds for the next Step.
+        // Stand-in: press or release a mouse button; the Down flag holds for the next Step.
         public static void SetMouseButton(int button, bool isDown)
         {
             if (held[button] == isDown) return;
             held[button] = isDown;
-            if (isDown) down[button] = true; else up[button] = true;
+            if (isDown) down[button] = true;
         }
 
-        // Stand-in: a key tap; GetKey/GetKeyDown are true during the next Step, GetKeyUp in the one after.
+        // Stand-in: a key tap; GetKeyDown is true during the next Step.
         public static void PressKey(KeyCode key) => pressed.Add(key);
 
         internal static void BeginFrame()
@@ -75,16 +60,13 @@ namespace UnityEngine
         }
         internal static void EndFrame()
         {
-            Array.Clear(down); Array.Clear(up);
-            keysUp.Clear();
-            keysUp.UnionWith(keysDown);
+            Array.Clear(down);
             keysDown.Clear();
         }
         internal static void Reset()
         {
-            Array.Clear(held); Array.Clear(down); Array.Clear(up);
-            keysDown.Clear(); keysUp.Clear(); pressed.Clear();
-            mousePosition = Vector3.zero;
+            Array.Clear(held); Array.Clear(down);
+            keysDown.Clear(); pressed.Clear();
         }
     }
 
@@ -93,11 +75,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Write(LogType.Log, "[log] ", Str(message), null);
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Write(LogType.Warning, "[warning] ", Str(message), null);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write(LogType.Error, "[error] ", Str(message), null);
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) =>
             Write(LogType.Exception, "[exception] ", exception.GetType().FullName + ": " + exception.Message, exception.StackTrace ?? "");
         public static void LogException(Exception exception, Object context) => LogException(exception);
@@ -116,11 +95,6 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16,
-    }
-
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -133,8 +107,6 @@ namespace UnityEngine
         public static string identifier => "com.example.game";
         public static string productName => "Cannon Rings";
         public static string version => "1.0";
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
         public static int targetFrameRate { get; set; } = -1;
 
         internal static void Reset() { logCallback = null; targetFrameRate = -1; }
@@ -155,14 +127,12 @@ namespace UnityEngine
         // Stand-in: settable by the host.
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
-        public static float dpi => 320f;
     }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier { get; } =
             Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes("stand-in:" + Environment.MachineName))).ToLowerInvariant();
-        public static string deviceModel => "Stand-in Device";
     }
 
     public static class PlayerPrefs
@@ -211,21 +181,14 @@ namespace UnityEngine
         {
             lock (gate) return store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key);
         }
-        public static void DeleteKey(string key)
-        {
-            lock (gate) { store.ints.Remove(key); store.floats.Remove(key); store.strings.Remove(key); Write(); }
-        }
-        public static void DeleteAll() { lock (gate) { store = new Store(); Write(); } }
         public static void Save() { lock (gate) Write(); }
     }
 
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { data = bytes; }
         public string text => Encoding.UTF8.GetString(data);
-        public byte[] bytes => data;
         public override string ToString() => text;
     }
 
@@ -238,7 +201,6 @@ namespace UnityEngine
         internal static void Reset() => registered.Clear();
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (registered.TryGetValue(path, out var asset) && asset && systemTypeInstance.IsInstanceOfType(asset)) return asset;
@@ -285,15 +247,12 @@ namespace UnityEngine
         }
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         readonly byte[] data = Array.Empty<byte>();
         public string url { get; }
         public string error { get; }
-        public bool isDone => true;
-        public float progress => 1f;
         public byte[] bytes => data;
-        public string text => Encoding.UTF8.GetString(data);
 
         public WWW(string url)
         {
@@ -318,8 +277,6 @@ namespace UnityEngine
         public AudioClip GetAudioClip(bool threeD) => GetAudioClip(threeD, false);
         public AudioClip GetAudioClip(bool threeD, bool stream) =>
             new AudioClip(Uri.UnescapeDataString(Path.GetFileNameWithoutExtension(url)), Math.Max(1f, data.Length / 16000f));
-
-        public void Dispose() { }
     }
 
     // Inspector attributes: no effect here except RequireComponent (AddComponent adds what it names).
@@ -327,17 +284,10 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
 }

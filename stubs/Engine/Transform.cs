@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine.Transform and RectTransform (hierarchy and local/world space), not the real engine.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
@@ -43,14 +42,7 @@ namespace UnityEngine
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
         public Transform root { get { var t = this; while (t.parentT is not null) t = t.parentT; return t; } }
-        public void SetAsLastSibling()
-        {
-            if (parentT is null) return;
-            parentT.children.Remove(this);
-            parentT.children.Add(this);
-        }
 
         // Direct children by name, or a path "a/b/c"; inactive children included.
         public Transform Find(string n)
@@ -69,7 +61,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => localPos; set => localPos = value; }
         public Quaternion localRotation { get => localRot; set => localRot = value; }
         public Vector3 localScale { get => localScl; set => localScl = value; }
-        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -83,10 +74,6 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentT is null ? localScl : Vector3.Scale(parentT.lossyScale, localScl);
-
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -155,27 +142,6 @@ namespace UnityEngine
                 var ps = ParentSize;
                 float w = (anchorMax.x - anchorMin.x) * ps.x + sizeDelta.x, h = (anchorMax.y - anchorMin.y) * ps.y + sizeDelta.y;
                 return new Rect(-pivot.x * w, -pivot.y * h, w, h);
-            }
-        }
-
-        public Vector2 offsetMin
-        {
-            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
-            set
-            {
-                var d = value - offsetMin;
-                sizeDelta -= d;
-                anchoredPosition += Vector2.Scale(d, Vector2.one - pivot);
-            }
-        }
-        public Vector2 offsetMax
-        {
-            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
-            set
-            {
-                var d = value - offsetMax;
-                sizeDelta += d;
-                anchoredPosition += Vector2.Scale(d, pivot);
             }
         }
 

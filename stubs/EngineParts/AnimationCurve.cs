@@ -13,7 +13,6 @@ namespace UnityEngine
     public class AnimationCurve
     {
         private readonly List<Keyframe> points = new List<Keyframe>();
-        public Keyframe[] keys => points.ToArray();
 
         public AnimationCurve(params Keyframe[] keys)
         {

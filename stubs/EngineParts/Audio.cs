@@ -3,7 +3,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
+    public enum AudioDataLoadState { Loaded }
 
     public class AudioClip : Object
     {
@@ -20,13 +20,12 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         private float position;
-        private bool paused;
         private AudioClip current;
         // A new clip stops the old one and starts at 0.
         public AudioClip clip
         {
             get => current;
-            set { if (current == value) return; current = value; isPlaying = paused = false; position = 0; }
+            set { if (current == value) return; current = value; isPlaying = false; position = 0; }
         }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
@@ -41,7 +40,6 @@ namespace UnityEngine
             if (clip == null) return;
             if (position >= clip.length) position = 0;
             isPlaying = true;
-            paused = false;
             Print("play " + clip.name + " volume " + volume.ToString("0.###", CultureInfo.InvariantCulture));
         }
 
@@ -49,31 +47,14 @@ namespace UnityEngine
         {
             if (!isPlaying) return;
             isPlaying = false;
-            paused = true;
             Print("pause " + ClipName);
-        }
-
-        public void UnPause()
-        {
-            if (!paused) return;
-            paused = false;
-            isPlaying = true;
-            Print("unpause " + ClipName);
-        }
-
-        public void Stop()
-        {
-            if (!isPlaying && !paused) return;
-            isPlaying = paused = false;
-            position = 0;
-            Print("stop " + ClipName);
         }
 
         private string ClipName => clip != null ? clip.name : "none";
         private static void Print(string what) { Engine.Print("[music] " + what); }
 
         private void OnEnable() { if (playOnAwake && clip != null) Play(); }
-        private void OnDisable() { isPlaying = paused = false; }
+        private void OnDisable() { isPlaying = false; }
 
         // Time runs at the pitch's rate; audio ignores Time.timeScale.
         private void Update()

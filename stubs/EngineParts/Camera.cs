@@ -6,22 +6,6 @@ namespace UnityEngine
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 6.4f;
 
-        // The first active, enabled camera tagged MainCamera, else any active, enabled camera.
-        public static Camera main
-        {
-            get
-            {
-                Camera any = null;
-                foreach (var cam in FindObjectsOfType<Camera>())
-                {
-                    if (!cam.enabled) continue;
-                    if (cam.CompareTag("MainCamera")) return cam;
-                    if (any == null) any = cam;
-                }
-                return any;
-            }
-        }
-
         private float PixelsPerUnit => Screen.height / (2f * orthographicSize);
 
         public Vector3 WorldToScreenPoint(Vector3 position)
@@ -29,13 +13,6 @@ namespace UnityEngine
             Vector3 cam = transform.position;
             float k = PixelsPerUnit;
             return new Vector3((position.x - cam.x) * k + Screen.width / 2f, (position.y - cam.y) * k + Screen.height / 2f, position.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            Vector3 cam = transform.position;
-            float k = PixelsPerUnit;
-            return new Vector3((position.x - Screen.width / 2f) / k + cam.x, (position.y - Screen.height / 2f) / k + cam.y, position.z);
         }
     }
 

@@ -10,8 +10,6 @@ namespace UnityEngine
         {
             private readonly ParticleSystem system;
             internal TextureSheetAnimationModule(ParticleSystem system) { this.system = system; }
-            public int spriteCount => system.sheetSprites.Count;
-            public void AddSprite(Sprite sprite) { system.sheetSprites.Add(sprite); }
             public void SetSprite(int index, Sprite sprite)
             {
                 while (system.sheetSprites.Count <= index) system.sheetSprites.Add(null);
@@ -28,8 +26,6 @@ namespace UnityEngine
         public TextureSheetAnimationModule textureSheetAnimation => new TextureSheetAnimationModule(this);
 
         public void Play() { isPlaying = true; playTime = 0; }
-        public void Stop() { isPlaying = false; }
-        public void Clear() { }
 
         // A burst plays for `duration` seconds unless it loops.
         private void Update()
@@ -43,7 +39,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public void Rebind() { }
-        public void Play(string stateName) { }
     }
 
     public class Light : Behaviour

@@ -12,9 +12,7 @@ namespace UnityEngine
 
     public class GUIContent
     {
-        public string text { get; set; }
-        public string tooltip { get; set; }
-        public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
+        public GUIContent(string text, string tooltip) { }
     }
 
     public class GUILayout

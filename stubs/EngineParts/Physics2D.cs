@@ -11,7 +11,6 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
         public float mass { get; set; } = 1f;
         public Vector2 velocity { get; set; }
-        public float gravityScale { get; set; } = 1f; // kept, but there is no gravity here
         internal Vector2 pendingForce;
 
         // Impulse changes the velocity at once; Force is applied over the next step.
@@ -41,8 +40,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
     }
@@ -158,16 +155,16 @@ namespace UnityEngine
 
             foreach (var (a, b) in contacts)
             {
-                Send(a, b, bodyOf[b]);
-                Send(b, a, bodyOf[a]);
+                Send(a, b);
+                Send(b, a);
             }
         }
 
-        private static void Send(Collider2D self, Collider2D other, Rigidbody2D otherBody)
+        private static void Send(Collider2D self, Collider2D other)
         {
             if (self == null || other == null || !self.gameObject.activeInHierarchy) return;
             self.gameObject.SendMessage("OnCollisionEnter2D",
-                new Collision2D { collider = other, otherCollider = self, rigidbody = otherBody });
+                new Collision2D { collider = other });
         }
     }
 }

@@ -5,19 +5,16 @@ namespace UnityEngine
 {
     public class Texture2D : Object
     {
-        public int width { get; }
-        public int height { get; }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     public class Sprite : Object
     {
         public Rect rect { get; set; }
-        public Texture2D texture { get; set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite { rect = rect };
         }
     }
 }
@@ -27,7 +24,6 @@ namespace UnityEngine.U2D
     public class SpriteAtlas : Object
     {
         private readonly List<Sprite> sprites = new List<Sprite>();
-        public int spriteCount => sprites.Count;
 
         // Stand-in only: the host fills the atlas.
         public void Add(Sprite sprite) { sprites.Add(sprite); }

@@ -6,18 +6,16 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => transform as RectTransform;
     }
 
     public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Simple, Filled }
 
         private float fill = 1f;
         public Sprite sprite { get; set; }
         public Type type { get; set; } = Type.Simple;
-        public bool preserveAspect { get; set; }
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
 
         // Size of the sprite in pixels (a Canvas's 100 reference pixels per unit at 100 pixels per unit).
@@ -33,7 +31,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
     }
 
     public class Selectable : MonoBehaviour
@@ -53,11 +50,9 @@ namespace UnityEngine.UI
 
         private float min, max = 1f, current;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get => min; set { min = value; Set(current); } }
-        public float maxValue { get => max; set { max = value; Set(current); } }
         public float value { get => current; set => Set(value); }
 
-        // Clamps to minValue..maxValue; onValueChanged fires only when the value changes.
+        // Clamps to min..max; onValueChanged fires only when the value changes.
         private void Set(float v)
         {
             v = Mathf.Clamp(v, min, max);

@@ -72,25 +72,13 @@ public static class IronSourceEvents
     internal static void InterstitialShowFailed(IronSourceError error) { onInterstitialAdShowFailedEvent?.Invoke(error); }
 }
 
-public class IronSourcePlacement
-{
-    public string getRewardName() { return "Virtual Item"; }
-    public int getRewardAmount() { return 1; }
-}
+public class IronSourcePlacement { }
 
 public class IronSourceError
 {
-    readonly int code;
     readonly string description;
 
-    public IronSourceError(int code, string description) { this.code = code; this.description = description; }
+    public IronSourceError(int code, string description) { this.description = description; }
 
-    public int getCode() { return code; }
     public string getDescription() { return description; }
-}
-
-namespace UnityEngine.Advertisements
-{
-    // The code only imports this namespace.
-    public static class Advertisement { }
 }

@@ -6,8 +6,6 @@ public static class AppsFlyer
 {
     public static void setAppsFlyerKey(string key) { }
     public static void setIsDebug(bool shouldEnable) { }
-    public static void setAppID(string appID) { }
-    public static void init(string devKey, string callbackObject) { }
 
     public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues)
     {

@@ -31,8 +31,6 @@ namespace UnityEngine
 
         public T Call<T>(string methodName, params object[] args) { return As<T>(Invoke(methodName, args)); }
 
-        public void CallStatic(string methodName, params object[] args) { InvokeStatic(methodName, args); }
-
         public T CallStatic<T>(string methodName, params object[] args) { return As<T>(InvokeStatic(methodName, args)); }
 
         public T GetStatic<T>(string fieldName)

@@ -118,8 +118,6 @@ namespace Firebase.Analytics
         internal readonly object value;
 
         public Parameter(string parameterName, string parameterValue) { name = parameterName; value = parameterValue; }
-        public Parameter(string parameterName, long parameterValue) { name = parameterName; value = parameterValue; }
-        public Parameter(string parameterName, double parameterValue) { name = parameterName; value = parameterValue; }
 
         public override string ToString() { return name + "=" + Convert.ToString(value, CultureInfo.InvariantCulture); }
     }

@@ -5,13 +5,13 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable, NonConsumable }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { }
 
     public interface IStoreListener
     {
@@ -25,7 +25,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
     }
 
     public interface IExtensionProvider { }
@@ -54,9 +53,8 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; }
-        public ProductType type { get; }
 
-        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        public ProductDefinition(string id, ProductType type) { this.id = id; }
     }
 
     public class ProductMetadata
@@ -70,8 +68,6 @@ namespace UnityEngine.Purchasing
     {
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
-        public bool availableToPurchase { get { return true; } }
-        public string transactionID { get; internal set; }
 
         internal Product(ProductDefinition definition, ProductMetadata metadata) { this.definition = definition; this.metadata = metadata; }
     }
@@ -97,7 +93,6 @@ namespace UnityEngine.Purchasing
         // Host hook: the store's price per product id, as a store console would hold it.
         public static Dictionary<string, string> StorePrices = new Dictionary<string, string>();
         static bool paid = false;
-        static int transactions = 0;
 
         // Test hook: only a test's own call makes purchases pay.
         public static void SetPaidForTests(bool paid) { UnityPurchasing.paid = paid; }
@@ -119,13 +114,6 @@ namespace UnityEngine.Purchasing
 
             public StoreController(IStoreListener listener, ProductCollection products) { this.listener = listener; this.products = products; }
 
-            public void InitiatePurchase(string productId)
-            {
-                Product product = products.WithID(productId);
-                if (product == null) Engine.Print("[billing] purchase " + productId + ": unknown product");
-                else InitiatePurchase(product);
-            }
-
             public void InitiatePurchase(Product product)
             {
                 if (product == null) return;
@@ -136,7 +124,6 @@ namespace UnityEngine.Purchasing
                     return;
                 }
                 Engine.Print("[billing] purchase " + product.definition.id + ": paid");
-                product.transactionID = "transaction-" + (++transactions);
                 listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
         }
