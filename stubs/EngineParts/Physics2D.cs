@@ -103,6 +103,18 @@ namespace UnityEngine
         // touching in the previous step does not stop the body (it goes on through).
         public static void Simulate(float dt)
         {
+            var movers = new List<(Rigidbody2D, Vector2)>();
+            foreach (var body in Object.FindObjectsOfType<Rigidbody2D>())
+            {
+                if (body.isKinematic) continue;
+                body.velocity += body.pendingForce / body.mass * dt;
+                body.pendingForce = Vector2.zero;
+                Vector2 d = body.velocity * dt;
+                if (d.x != 0 || d.y != 0) movers.Add((body, d));
+            }
+            // With nothing moving nothing can start touching: the colliders need not be looked at.
+            if (movers.Count == 0) { touching = new HashSet<(Collider2D, Collider2D)>(); return; }
+
             var colliders = new List<BoxCollider2D>();
             var boxes = new Dictionary<BoxCollider2D, Box>();
             var bodyOf = new Dictionary<BoxCollider2D, Rigidbody2D>();
@@ -117,14 +129,8 @@ namespace UnityEngine
             var now = new HashSet<(Collider2D, Collider2D)>();
             var contacts = new List<(BoxCollider2D, BoxCollider2D)>();
             var hits = new List<(BoxCollider2D, BoxCollider2D, float)>();
-            foreach (var body in Object.FindObjectsOfType<Rigidbody2D>())
+            foreach (var (body, d) in movers)
             {
-                if (body.isKinematic) continue;
-                body.velocity += body.pendingForce / body.mass * dt;
-                body.pendingForce = Vector2.zero;
-                Vector2 d = body.velocity * dt;
-                if (d.x == 0 && d.y == 0) continue;
-
                 hits.Clear();
                 float tMove = 1f;
                 foreach (var own in colliders)
