@@ -61,7 +61,7 @@ namespace UnityEngine
                     return new AndroidJavaObject("android.content.res.AssetManager");
                 case "android.content.res.AssetManager.openFd":
                     string name = (string)args[0];
-                    string file = Path.Combine(Engine.DataRoot, "StreamingAssets", name);
+                    string file = Path.Combine(Application.streamingAssetsPath, name);
                     if (!File.Exists(file)) throw new FileNotFoundException("java.io.FileNotFoundException: " + name, file);
                     return new AndroidJavaObject("android.content.res.AssetFileDescriptor", name, new FileInfo(file).Length);
                 case "android.content.res.AssetFileDescriptor.getStartOffset":
