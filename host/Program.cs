@@ -123,11 +123,25 @@ public class HostWorld
         return float.Parse(text, CultureInfo.InvariantCulture);
     }
 
-    // The active component of that name (or path ending) drawn last, i.e. on top.
+    // The active component of that name (or path ending) drawn last, i.e. on top; none when it is
+    // covered by an open popup window drawn after it.
     public static T Topmost<T>(string name) where T : Component
     {
-        return Drawn().Select(t => t.GetComponent<T>())
-            .LastOrDefault(c => c != null && (name == null || Path(c.transform).EndsWith("/" + name)));
+        var drawn = Drawn().ToList();
+        int i = drawn.FindLastIndex(t => t.GetComponent<T>() != null && (name == null || Path(t).EndsWith("/" + name)));
+        if (i < 0 || drawn.Skip(i + 1).Any(t => Covers(t, drawn[i]))) return null;
+        return drawn[i].GetComponent<T>();
+    }
+
+    // A popup (PopupUI or SettingUI) is open while its Window is drawn; it takes the touches meant
+    // for what lies under it, but not those for its own controls.
+    static bool Covers(Transform window, Transform control)
+    {
+        var popup = window.parent;
+        if (window.name != "Window" || popup == null || (popup.GetComponent<PopupUI>() == null && popup.GetComponent<SettingUI>() == null)) return false;
+        for (var t = control; t != null; t = t.parent)
+            if (t == popup) return false;
+        return true;
     }
 
     // The screen: every active Text with its text and every active Button, in drawing order.
@@ -156,7 +170,8 @@ public class HostWorld
 
     static IEnumerable<Transform> Walk(Transform t)
     {
-        if (!t.gameObject.activeSelf) yield break;
+        // What is inactive or at zero scale is not drawn, nor are its children.
+        if (!t.gameObject.activeSelf || t.localScale.x == 0 || t.localScale.y == 0) yield break;
         yield return t;
         for (int i = 0; i < t.childCount; i++)
             foreach (var c in Walk(t.GetChild(i)))
@@ -182,8 +197,13 @@ public static class Program
                 case "--test": options.Test = true; break;
                 case "--save": options.SaveDir = args[++i]; break;
                 case "--remote": options.RemoteConfigFile = Path.GetFullPath(args[++i]); break;
+                // The ad network's answer to every rewarded video: none available, or closed before the end.
+                case "--video" when i + 1 < args.Length && (args[i + 1] == "none" || args[i + 1] == "skip"):
+                    IronSource.VideoAvailable = args[++i] != "none";
+                    IronSource.VideoSkipped = args[i] == "skip";
+                    break;
                 default:
-                    Console.Error.WriteLine("usage: Host [--release] [--test] [--save DIR] [--remote FILE]");
+                    Console.Error.WriteLine("usage: Host [--release] [--test] [--save DIR] [--remote FILE] [--video none|skip]");
                     return 2;
             }
         }

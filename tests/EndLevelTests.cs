@@ -75,7 +75,7 @@ public class EndLevelTests
         Assert.Contains(1, PlayerData.GetUnlockedTheme());
         Assert.Contains(1, PlayerData.GetUnlockedCannon());
         Assert.DoesNotContain("[ads] interstitial shown", w.Output);
-        w.Do("wait 0.5");
+        w.Do("click BtnNo", "wait 0.5");   // the rate-us prompt a win opens lies over the unlock popups
         Assert.Contains("[ads] interstitial shown", w.Output);
 
         var unlock = UnlockItem.Instance;

@@ -105,7 +105,7 @@ public class HomeTests
         Assert.True(Active(Shop.btnBuyAds));
 
         IronSource.VideoAvailable = true;
-        w.Do("click BtnBuyAds");
+        w.Do("click BtnClose", "wait 0.5", "click BtnBuyAds");
         Assert.Contains(2, PlayerData.GetUnlockedCannon());
         Assert.True(Active(Shop.btnSelect) && !Active(Shop.btnBuyAds));
     }

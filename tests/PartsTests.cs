@@ -52,8 +52,10 @@ public class PartsTests
         Assert.Equal(0, Count<ForceUpdate>());
         Assert.True(UISupport.Instance.header.activeSelf);
 
-        w = World.Start(remote: Remote("{\"ForceUpdate\": 2}")).Do("wait 0.5");
+        w = World.Start(remote: Remote("{\"ForceUpdate\": 2}")).Do("wait 0.5", "click BtnPlay", "wait 0.5");
         Assert.True(w.Shows("[BtnUpdate]") && !w.Shows("[BtnClose]"));
+        Assert.Contains("no button BtnPlay", w.Output);   // the prompt covers Home
+        Assert.Equal("Home", Engine.ActiveScene);
 
         World.Start(remote: Remote("{\"ForceUpdate\": 3}")).Do("wait 0.5");
         Assert.Equal(0, Count<ForceUpdate>());
@@ -62,7 +64,7 @@ public class PartsTests
     [Fact]
     public void RateUsOpensAfterAWinUntilRatedRefusedOrPutOffTwice()
     {
-        var w = World.Start().Do("click BtnSettings", "toggle GodMode", "click BtnCloseSub", "click BtnPlay");
+        var w = World.Start().Do("click BtnSettings", "toggle GodMode", "click BtnCloseSub", "wait 0.5", "click BtnPlay");
         for (int i = 0; i < 30 && !w.Shows("[BtnYes]"); i++) w.Do("hold 1");
         Assert.True(EndLevel.Instance.objWin.activeSelf, "level 0 was not won in god mode");
         Assert.True(w.Shows("Message: Enjoying the game?\nPlease take a moment to rate us."));
@@ -128,7 +130,7 @@ public class PartsTests
         w.Do("wait 0.4");
         Assert.Equal(1f, message.color.a);
 
-        w.Do("click BtnPlay", "wait 0.5");
+        w.Do("click BtnClose", "wait 0.5", "click BtnPlay", "wait 0.5");
         Assert.Equal(new Vector2(720, 1280), ((RectTransform)GameController.Instance.sprBackground.transform).sizeDelta);
         Assert.Equal(1f, GameSupport.Instance.allFirePrefabs[0].GetComponentInChildren<Light>().intensity);
         Assert.Null(GameController.Instance.parFireEffect.GetComponentInChildren<Light>());   // dimmed out and removed

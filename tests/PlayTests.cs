@@ -13,7 +13,7 @@ static class LevelRun
         if (remote != null) File.WriteAllText(file = Path.GetTempFileName(), remote);
         var w = World.Start(release, file);
         if (level > 0) { PlayerData.SetCurrentLevel(level); w = World.Start(release, file, w.SaveDir); }
-        if (god) w.Do("click BtnSettings", "toggle GodMode", "click BtnCloseSub");
+        if (god) w.Do("click BtnSettings", "toggle GodMode", "click BtnCloseSub", "wait 0.5");
         return w.Do("click BtnPlay", "wait 1.5");
     }
 

@@ -1,13 +1,13 @@
 // Ad service stand-in, IronSource-shaped: videos and interstitials are "shown" at once; the static flags
-// IronSource.VideoAvailable / VideoSkipped let a test make a video unavailable or skipped.
+// IronSource.VideoAvailable / VideoSkipped (the host's --video, or a test) make a video unavailable or skipped.
 using System;
 using UnityEngine;
 
 public class IronSource
 {
     public static IronSource Agent = new IronSource();
-    public static bool VideoAvailable = true; // test hook
-    public static bool VideoSkipped = false;  // test hook
+    public static bool VideoAvailable = true; // --video none, or a test
+    public static bool VideoSkipped = false;  // --video skip, or a test
     static bool interstitialReady = false;
 
     public void init(string appKey) { }
