@@ -153,6 +153,15 @@ public class AdsManager : MonoBehaviour
     /// </summary>
     public void ShowRewardAds(VIDEOREWARD type, UnityAction onDone = null, bool showOverlay = false, Item item = null)
     {
+        // With ads switched off the reward is given at once, with no video.
+        if (!RemoteCfg.GetBool(RemoteKey.ActiveAds))
+        {
+            rewardType = type;
+            onRewardDone = onDone;
+            GiveReward();
+            return;
+        }
+
         AnalyticHelper.VideoAds(Click_Show.click, type);
 
         if (!IronSource.Agent.isRewardedVideoAvailable())
@@ -185,7 +194,12 @@ public class AdsManager : MonoBehaviour
 
         AnalyticHelper.VideoAds(Click_Show.finish, rewardType);
         SetNextAdsTime(2);
+        GiveReward();
+    }
 
+    // onDone, then the OnAdsDone of the pop-up that the reward type belongs to.
+    void GiveReward()
+    {
         UnityAction done = onRewardDone;
         onRewardDone = null;
         if (done != null) done.Invoke();

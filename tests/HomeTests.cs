@@ -117,6 +117,7 @@ public class HomeTests
         Assert.True(Active(Shop.btnBuyFree) && !Active(Shop.btnBuyAds));
         w.Do("click BtnBuyFree");
         Assert.Contains(2, PlayerData.GetUnlockedCannon());
+        Assert.DoesNotContain(Engine.Output, l => l.StartsWith("[ads]"));   // no video
         Assert.True(Active(Shop.btnSelect) && !Active(Shop.btnBuyFree));
         w.Do("swipe -80", "wait 1");
         Assert.True(Active(Shop.btnBuyFree) && Active(Shop.btnBuyGold));
