@@ -1,6 +1,5 @@
 // The host's building blocks: what the Unity editor would hold in scene and prefab files (objects,
 // components, Inspector values, blank placeholder art).
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.U2D;
@@ -104,16 +103,4 @@ public static class Parts
         popup.windowStartPos = WStartPos.BOTTOM;
         return popup;
     }
-
-    public static GameObject Find(GameObject root, string path)
-    {
-        return root.transform.Find(path).gameObject;
-    }
-
-    public static T Find<T>(Component root, string path) where T : Component
-    {
-        return root.transform.Find(path).GetComponent<T>();
-    }
-
-    public static List<T> List<T>(params T[] items) { return new List<T>(items); }
 }

@@ -95,11 +95,6 @@ public class InAppPurchaser : MonoBehaviour, IStoreListener
         storeController = controller;
     }
 
-    public void OnInitializeFailed(InitializationFailureReason error)
-    {
-        Debug.Log("IAP: initialize failed " + error);
-    }
-
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
     {
         string id = args.purchasedProduct.definition.id;

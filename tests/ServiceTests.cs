@@ -187,11 +187,9 @@ public class ServiceTests
         var w = World.Start();
         var file = Path.Combine(w.SaveDir, "logs.ini");
         Debug.Log("first run");
-        Debug.LogWarning("a warning");
         var lines = File.ReadAllLines(file);
         Assert.Contains("Fetching data...", lines);
         Assert.Contains("first run", lines);
-        Assert.DoesNotContain("a warning", lines);
 
         var console = UnityEngine.Object.FindObjectOfType<ConsoleIngame>();
         w.Do("click BtnShowLog");

@@ -13,41 +13,35 @@ namespace UnityEngine
     public static class Time
     {
         internal static double timeD;
-        public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
         public static int frameCount { get; private set; }
         public static float time => (float)timeD;
-        public static float deltaTime => 0.02f * timeScale;
+        public static float deltaTime => 0.02f;
         public static float unscaledDeltaTime => 0.02f;
 
-        internal static void Reset() { timeD = 0; timeScale = 1f; fixedDeltaTime = 0.02f; frameCount = 0; }
+        internal static void Reset() { timeD = 0; fixedDeltaTime = 0.02f; frameCount = 0; }
         internal static void BeginFrame()
         {
             frameCount++;
-            timeD += 0.02 * timeScale;
+            timeD += 0.02;
         }
     }
 
     public enum KeyCode
     {
-        Escape = 27, N = 110, Mouse0 = 323,
+        Escape = 27, N = 110,
     }
 
     public static class Input
     {
-        static readonly bool[] held = new bool[3], down = new bool[3];
+        static readonly bool[] held = new bool[3];
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>();
 
         public static bool GetMouseButton(int button) => held[button];
-        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key) || (key >= KeyCode.Mouse0 && down[key - KeyCode.Mouse0]);
+        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
-        // Stand-in: press or release a mouse button; the Down flag holds for the next Step.
-        public static void SetMouseButton(int button, bool isDown)
-        {
-            if (held[button] == isDown) return;
-            held[button] = isDown;
-            if (isDown) down[button] = true;
-        }
+        // Stand-in: press or release a mouse button.
+        public static void SetMouseButton(int button, bool isDown) => held[button] = isDown;
 
         // Stand-in: a key tap; GetKeyDown is true during the next Step.
         public static void PressKey(KeyCode key) => pressed.Add(key);
@@ -60,12 +54,11 @@ namespace UnityEngine
         }
         internal static void EndFrame()
         {
-            Array.Clear(down);
             keysDown.Clear();
         }
         internal static void Reset()
         {
-            Array.Clear(held); Array.Clear(down);
+            Array.Clear(held);
             keysDown.Clear(); pressed.Clear();
         }
     }
@@ -75,7 +68,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Write(LogType.Log, "[log] ", Str(message), null);
-        public static void LogWarning(object message) => Write(LogType.Warning, "[warning] ", Str(message), null);
         public static void LogError(object message) => Write(LogType.Error, "[error] ", Str(message), null);
         public static void LogException(Exception exception) =>
             Write(LogType.Exception, "[exception] ", exception.GetType().FullName + ": " + exception.Message, exception.StackTrace ?? "");
@@ -218,8 +210,8 @@ namespace UnityEngine
     public static class JsonUtility
     {
         // Public instance fields only (no properties, no [NonSerialized]), as Unity's JsonUtility.
-        static readonly JsonSerializerOptions plain = Options(false), pretty = Options(true);
-        static JsonSerializerOptions Options(bool indented)
+        static readonly JsonSerializerOptions plain = Options();
+        static JsonSerializerOptions Options()
         {
             var resolver = new DefaultJsonTypeInfoResolver();
             resolver.Modifiers.Add(ti =>
@@ -230,15 +222,14 @@ namespace UnityEngine
             });
             return new JsonSerializerOptions
             {
-                IncludeFields = true, WriteIndented = indented, TypeInfoResolver = resolver,
+                IncludeFields = true, TypeInfoResolver = resolver,
                 NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowReadingFromString
                     | System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals,
             };
         }
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint) =>
-            obj is null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : plain);
+        public static string ToJson(object obj) =>
+            obj is null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), plain);
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type)
         {
@@ -273,9 +264,7 @@ namespace UnityEngine
             else error = "Couldn't open file " + path;
         }
 
-        public AudioClip GetAudioClip() => GetAudioClip(false);
-        public AudioClip GetAudioClip(bool threeD) => GetAudioClip(threeD, false);
-        public AudioClip GetAudioClip(bool threeD, bool stream) =>
+        public AudioClip GetAudioClip() =>
             new AudioClip(Uri.UnescapeDataString(Path.GetFileNameWithoutExtension(url)), Math.Max(1f, data.Length / 16000f));
     }
 

@@ -4,30 +4,26 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Impulse }
 
     public class Rigidbody2D : Component
     {
         public bool isKinematic { get; set; }
         public float mass { get; set; } = 1f;
         public Vector2 velocity { get; set; }
-        internal Vector2 pendingForce;
 
-        // Impulse changes the velocity at once; Force is applied over the next step.
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        // An impulse changes the velocity at once.
+        public void AddForce(Vector2 force, ForceMode2D mode)
         {
             if (isKinematic) return;
-            if (mode == ForceMode2D.Impulse) velocity += force / mass;
-            else pendingForce += force;
+            velocity += force / mass;
         }
 
-        private void OnDisable() { velocity = Vector2.zero; pendingForce = Vector2.zero; }
+        private void OnDisable() { velocity = Vector2.zero; }
     }
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
     }
 
@@ -54,10 +50,9 @@ namespace UnityEngine
         private static Box BoxOf(BoxCollider2D col)
         {
             Transform t = col.transform;
-            Vector3 o = col.offset;
-            Vector3 c = t.TransformPoint(o);
-            Vector3 a = t.TransformPoint(o + new Vector3(col.size.x / 2f, 0, 0)) - c;
-            Vector3 b = t.TransformPoint(o + new Vector3(0, col.size.y / 2f, 0)) - c;
+            Vector3 c = t.position;
+            Vector3 a = t.TransformPoint(new Vector3(col.size.x / 2f, 0, 0)) - c;
+            Vector3 b = t.TransformPoint(new Vector3(0, col.size.y / 2f, 0)) - c;
             return new Box { c = c, e1 = a, e2 = b };
         }
 
@@ -98,7 +93,7 @@ namespace UnityEngine
             a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
 
         // One step: every active, non-kinematic body with a velocity moves by velocity*dt, swept against every
-        // other enabled, non-trigger collider on an active object; it stops at its first new contact for the rest of
+        // other enabled collider on an active object; it stops at its first new contact for the rest of
         // the step. A pair that starts touching gets OnCollisionEnter2D sent to both objects. A pair already
         // touching in the previous step does not stop the body (it goes on through).
         public static void Simulate(float dt)
@@ -107,8 +102,6 @@ namespace UnityEngine
             foreach (var body in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 if (body.isKinematic) continue;
-                body.velocity += body.pendingForce / body.mass * dt;
-                body.pendingForce = Vector2.zero;
                 Vector2 d = body.velocity * dt;
                 if (d.x != 0 || d.y != 0) movers.Add((body, d));
             }
@@ -120,7 +113,7 @@ namespace UnityEngine
             var bodyOf = new Dictionary<BoxCollider2D, Rigidbody2D>();
             foreach (var col in Object.FindObjectsOfType<BoxCollider2D>())
             {
-                if (!col.enabled || col.isTrigger) continue;
+                if (!col.enabled) continue;
                 colliders.Add(col);
                 boxes[col] = BoxOf(col);
                 bodyOf[col] = col.attachedRigidbody;

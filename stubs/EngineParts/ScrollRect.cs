@@ -13,25 +13,8 @@ namespace UnityEngine.UI
         public RectTransform content { get; set; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
-        public bool inertia { get; set; } = true;
-        public float decelerationRate { get; set; } = 0.135f;
         public Vector2 velocity { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
-
-        // Where the content stands in its scroll range, from its rect and this object's rect (0..1 within the range).
-        public Vector2 normalizedPosition
-        {
-            get
-            {
-                if (content == null) return Vector2.zero;
-                Rect view = ((RectTransform)transform).rect, c = content.rect;
-                Vector3 p = content.localPosition;
-                return new Vector2(Norm(view.x, p.x + c.x, c.width - view.width), Norm(view.y, p.y + c.y, c.height - view.height));
-            }
-        }
-
-        private static float Norm(float viewMin, float contentMin, float range) =>
-            Mathf.Abs(range) < 1e-4f ? 0 : (viewMin - contentMin) / range;
 
         public void StopMovement() { velocity = Vector2.zero; }
 
@@ -59,11 +42,11 @@ namespace UnityEngine.UI
         {
             if (p == content.localPosition) return;
             content.localPosition = p;
-            onValueChanged.Invoke(normalizedPosition);
+            onValueChanged.Invoke(Vector2.zero);   // the game's listener reads the content, not this value
         }
 
         // As in Unity: while dragging, the velocity follows the content's motion per frame (smoothed);
-        // after it, inertia carries the content on, slowing by decelerationRate per second.
+        // after it, inertia carries the content on, slowing by Unity's default decelerationRate (0.135) per second.
         private void LateUpdate()
         {
             if (content == null) return;
@@ -78,8 +61,7 @@ namespace UnityEngine.UI
                 return;
             }
             if (velocity == Vector2.zero) return;
-            if (!inertia) { velocity = Vector2.zero; return; }
-            Vector2 v = velocity * Mathf.Pow(decelerationRate, dt);
+            Vector2 v = velocity * Mathf.Pow(0.135f, dt);
             if (!horizontal || Mathf.Abs(v.x) < 1) v.x = 0;
             if (!vertical || Mathf.Abs(v.y) < 1) v.y = 0;
             velocity = v;

@@ -1,5 +1,5 @@
 // Stand-in for the device's Java side (AndroidJavaObject/AndroidJavaClass): SoundPool, MediaPlayer, the activity's
-// assets (opened from DataRoot/StreamingAssets), Build.VERSION and the native music plugin, dispatched by name.
+// assets (opened under Application.streamingAssetsPath), Build.VERSION and the native music plugin, dispatched by name.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -11,12 +11,9 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseFailureReason { PaymentDeclined }
 
-    public enum InitializationFailureReason { }
-
     public interface IStoreListener
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product i, PurchaseFailureReason p);
     }
@@ -116,7 +113,6 @@ namespace UnityEngine.Purchasing
 
             public void InitiatePurchase(Product product)
             {
-                if (product == null) return;
                 if (!paid)
                 {
                     Engine.Print("[billing] purchase " + product.definition.id + ": not paid");

@@ -19,10 +19,9 @@ public class iTween : MonoBehaviour
 
     public static void ShakePosition(GameObject target, Hashtable args)
     {
-        Vector3 amount = args.Contains("amount") ? (Vector3)args["amount"] : Vector3.zero;
+        Vector3 amount = Vector3.zero;
         if (args.Contains("x")) amount.x = System.Convert.ToSingle(args["x"]);
         if (args.Contains("y")) amount.y = System.Convert.ToSingle(args["y"]);
-        if (args.Contains("z")) amount.z = System.Convert.ToSingle(args["z"]);
         var shake = target.GetComponent<iTween>();
         if (shake == null || shake.done)
         {
