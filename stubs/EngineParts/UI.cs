@@ -48,14 +48,14 @@ namespace UnityEngine.UI
     {
         public class SliderEvent : UnityEvent<float> { }
 
-        private float min, max = 1f, current;
+        private float current;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public float value { get => current; set => Set(value); }
 
-        // Clamps to min..max; onValueChanged fires only when the value changes.
+        // Clamps to Unity's default range 0..1; onValueChanged fires only when the value changes.
         private void Set(float v)
         {
-            v = Mathf.Clamp(v, min, max);
+            v = Mathf.Clamp01(v);
             if (current == v) return;
             current = v;
             onValueChanged.Invoke(v);

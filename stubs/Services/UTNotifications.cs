@@ -36,7 +36,8 @@ namespace UTNotifications
     {
         public static Manager Instance = new Manager();
 
-        public event OnNotificationClickHandler OnNotificationClicked;
+        // Nothing is ever clicked in the stand-in, so handlers are not kept.
+        public event OnNotificationClickHandler OnNotificationClicked { add { } remove { } }
         public List<ScheduledNotification> Scheduled = new List<ScheduledNotification>();
 
         public bool Initialize(bool willHandleReceivedNotifications)
