@@ -56,7 +56,8 @@ namespace Firebase.RemoteConfig
 
         public static IEnumerable<string> Keys { get { return active.Keys.ToList(); } }
 
-        // Reads the file now; the returned task is already complete. Any problem: Failure (Error), nothing fetched.
+        // Reads the file now; the returned task is already finished. Any problem: Failure (Error), nothing fetched,
+        // and the task ends faulted, as the SDK's does.
         public static Task FetchAsync(TimeSpan cacheExpiration)
         {
             Dictionary<string, string> values = ReadFile(Environment.GetEnvironmentVariable("REMOTE_CONFIG_FILE"));
@@ -64,6 +65,7 @@ namespace Firebase.RemoteConfig
             {
                 info.LastFetchStatus = LastFetchStatus.Failure;
                 info.LastFetchFailureReason = FetchFailureReason.Error;
+                return Task.FromException(new Exception("Remote config fetch failed"));
             }
             else
             {
