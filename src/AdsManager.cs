@@ -48,7 +48,6 @@ public class AdsManager : MonoBehaviour
         IronSourceEvents.onRewardedVideoAdRewardedEvent += RewardedVideoAdRewardedEvent;
         IronSourceEvents.onRewardedVideoAdShowFailedEvent += RewardedVideoAdShowFailedEvent;
 
-        IronSourceEvents.onInterstitialAdReadyEvent += InterstitialAdReadyEvent;
         IronSourceEvents.onInterstitialAdShowSucceededEvent += InterstitialAdShowSucceededEvent;
         IronSourceEvents.onInterstitialAdClosedEvent += InterstitialAdClosedEvent;
         IronSourceEvents.onInterstitialAdShowFailedEvent += InterstitialAdShowFailedEvent;
@@ -65,7 +64,6 @@ public class AdsManager : MonoBehaviour
         IronSourceEvents.onRewardedVideoAdRewardedEvent -= RewardedVideoAdRewardedEvent;
         IronSourceEvents.onRewardedVideoAdShowFailedEvent -= RewardedVideoAdShowFailedEvent;
 
-        IronSourceEvents.onInterstitialAdReadyEvent -= InterstitialAdReadyEvent;
         IronSourceEvents.onInterstitialAdShowSucceededEvent -= InterstitialAdShowSucceededEvent;
         IronSourceEvents.onInterstitialAdClosedEvent -= InterstitialAdClosedEvent;
         IronSourceEvents.onInterstitialAdShowFailedEvent -= InterstitialAdShowFailedEvent;
@@ -113,15 +111,6 @@ public class AdsManager : MonoBehaviour
         {
             IronSource.Agent.showInterstitial();
         }
-        else
-        {
-            IronSource.Agent.loadInterstitial();
-        }
-    }
-
-    void InterstitialAdReadyEvent()
-    {
-        Debug.Log("Interstitial ready");
     }
 
     void InterstitialAdShowSucceededEvent()

@@ -38,16 +38,12 @@ public static class GSetting
     public static int StartPlayTime;
 
     /// <summary>
-    /// Called once at start-up: empty data lists and the per-run state back to its defaults.
+    /// Called once at start-up: empty data lists.
     /// </summary>
     public static void Init()
     {
         ListLevelData = new List<LevelData>();
         ListRotationData = new List<RotationData>();
         ListShopItem = new List<ShopItem>();
-        CurrLevel = 0;
-        CurrLevelData = null;
-        IsGodMode = false;
-        StartPlayTime = 0;
     }
 }

@@ -23,15 +23,24 @@ public class GameSupport : MonoBehaviour
     public List<GameObject> allFirePrefabs = new List<GameObject>(); // by cannon id
 
     // Current theme.
-    [HideInInspector] public Sprite background;
-    [HideInInspector] public Sprite launcher;
-    [HideInInspector] public Sprite circle_1;
-    [HideInInspector] public Sprite[] circle_2;
-    [HideInInspector] public Sprite[] circle_3;
-    [HideInInspector] public Sprite[] circle_4;
-    [HideInInspector] public Sprite wall_1;
-    [HideInInspector] public Sprite wall_2;
-    [HideInInspector] public Sprite[] fragments;
+    [HideInInspector]
+    public Sprite background;
+    [HideInInspector]
+    public Sprite launcher;
+    [HideInInspector]
+    public Sprite circle_1;
+    [HideInInspector]
+    public Sprite[] circle_2;
+    [HideInInspector]
+    public Sprite[] circle_3;
+    [HideInInspector]
+    public Sprite[] circle_4;
+    [HideInInspector]
+    public Sprite wall_1;
+    [HideInInspector]
+    public Sprite wall_2;
+    [HideInInspector]
+    public Sprite[] fragments;
 
     void Awake()
     {

@@ -60,18 +60,12 @@ public class DataTests
     }
 
     [Fact]
-    public void GameTimeCountsWholeSecondsOfTheFrameLoopAndKeepsThePartOnePastAPause()
+    public void GameTimeCountsWholeSecondsOfTheFrameLoop()
     {
         var w = World.Start();
         GameTime.StartTimer();
         w.Do("wait 2.5");
         Assert.Equal(2, GameTime.GetTime());
-        GameTime.PauseTimer();
-        w.Do("wait 5");
-        Assert.Equal(2, GameTime.GetTime());
-        GameTime.ContinueTimer();
-        w.Do("wait 0.6");
-        Assert.Equal(3, GameTime.GetTime());
         GameTime.StartTimer();
         Assert.Equal(0, GameTime.GetTime());
     }

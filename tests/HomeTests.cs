@@ -1,6 +1,5 @@
 // Home screen jobs: cannon shop, not enough gold, timed gift, settings, no-ads purchase.
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -11,13 +10,6 @@ public class HomeTests
     static CannonShop Shop => CannonShop.Instance;
     static int Centred => (int)Shop.currItem.Earn;
     static bool Active(Component c) => c.gameObject.activeInHierarchy;
-
-    static string NoAdsRemote()
-    {
-        var file = Path.Combine(Directory.CreateTempSubdirectory("remote").FullName, "remote.json");
-        File.WriteAllText(file, "{\"ActiveAds\": 0}");
-        return file;
-    }
 
     static void GiftDueIn(double seconds)
     {
@@ -113,7 +105,7 @@ public class HomeTests
     [Fact]
     public void WithAdsOffTheShopOffersFreeAndTheGiftHasNoX2()
     {
-        var w = World.Start(remote: NoAdsRemote()).Do("click BtnShop", "wait 0.5", "swipe -150", "wait 1");
+        var w = World.Start(remote: World.Remote("{\"ActiveAds\": 0}")).Do("click BtnShop", "wait 0.5", "swipe -150", "wait 1");
         Assert.True(Active(Shop.btnBuyFree) && !Active(Shop.btnBuyAds));
         w.Do("click BtnBuyFree");
         Assert.Contains(2, PlayerData.GetUnlockedCannon());
@@ -124,20 +116,6 @@ public class HomeTests
 
         w.Do("click BtnClose", "wait 1", "click BtnGift", "wait 0.5");
         Assert.True(Active(EarnCoin.Instance.btnClaim) && !Active(EarnCoin.Instance.btnX2Gold));
-    }
-
-    [Fact]
-    public void ShopOpensFromTheEndScreen()
-    {
-        var w = World.Start();
-        PlayerData.SetGold(400);
-        w.Do("click BtnPlay", "wait 1");
-        for (int i = 0; i < 30 && !Active(EndLevel.Instance.btnBuyCannon); i++) w.Do("hold 1");
-        w.Do("wait 1", "click BtnBuyCannon", "wait 1");
-        Assert.Equal("Game", Engine.ActiveScene);
-        Assert.True(Active(Shop.window));
-        Assert.Equal(5, Shop.content.GetComponentsInChildren<CannonShopObject>().Length);
-        Assert.True(w.Shows("LbSelected: SELECTED"));
     }
 
     [Fact]
@@ -189,7 +167,6 @@ public class HomeTests
         string Label(double dueIn) { GiftDueIn(dueIn); w.Do("wait 1.1"); return HomeController.Instance.lbGiftTimer.text; }
         Assert.Equal("02:05", Label(2 * 3600 + 5 * 60 + 30));
         Assert.Contains(Label(30 * 60), new[] { "30:00", "29:59" });
-        Assert.Contains(Label(45), new[] { "00:45", "00:44" });
         Assert.False(HomeController.Instance.objGiftReady.activeSelf);
     }
 

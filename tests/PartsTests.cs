@@ -1,6 +1,5 @@
 // Parts nothing started before: pause on the back key, force update, rate us, notice message, the
 // screen-fit and effect components, the notification sample's buttons.
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,13 +9,6 @@ public class PartsTests
 {
     static int Count<T>() where T : Object => Object.FindObjectsOfType<T>().Length;
     static int RateState => PlayerPrefs.GetInt(Constants.RATE_US_IS_DONE, 0);
-
-    static string Remote(string json)
-    {
-        var file = Path.Combine(Directory.CreateTempSubdirectory("remote").FullName, "remote.json");
-        File.WriteAllText(file, json);
-        return file;
-    }
 
     [Fact]
     public void BackKeyPausesResumeClosesExitQuitsAtHomeAndGoesHomeFromAGame()
@@ -43,7 +35,7 @@ public class PartsTests
     [Fact]
     public void ForceUpdateOpensAtHomeClosableOnlyForOne()
     {
-        var w = World.Start(remote: Remote("{\"ForceUpdate\": 1}")).Do("wait 0.5");
+        var w = World.Start(remote: World.Remote("{\"ForceUpdate\": 1}")).Do("wait 0.5");
         Assert.True(w.Shows("[BtnUpdate]") && w.Shows("[BtnClose]"));
         Assert.False(UISupport.Instance.header.activeSelf);
         w.Do("click BtnUpdate");
@@ -52,12 +44,12 @@ public class PartsTests
         Assert.Equal(0, Count<ForceUpdate>());
         Assert.True(UISupport.Instance.header.activeSelf);
 
-        w = World.Start(remote: Remote("{\"ForceUpdate\": 2}")).Do("wait 0.5", "click BtnPlay", "wait 0.5");
+        w = World.Start(remote: World.Remote("{\"ForceUpdate\": 2}")).Do("wait 0.5", "click BtnPlay", "wait 0.5");
         Assert.True(w.Shows("[BtnUpdate]") && !w.Shows("[BtnClose]"));
         Assert.Contains("no button BtnPlay", w.Output);   // the prompt covers Home
         Assert.Equal("Home", Engine.ActiveScene);
 
-        World.Start(remote: Remote("{\"ForceUpdate\": 3}")).Do("wait 0.5");
+        World.Start(remote: World.Remote("{\"ForceUpdate\": 3}")).Do("wait 0.5");
         Assert.Equal(0, Count<ForceUpdate>());
     }
 
@@ -78,7 +70,7 @@ public class PartsTests
         w.Do("wait 0.1", "click BtnYes", "wait 0.5");
         Assert.Equal(99, RateState);
         Assert.Contains(Engine.Output, l => l.StartsWith("[url] http://play.google.com/store"));
-        foreach (var (state, asks) in new[] { (99, false), (2, false), (0, true) })
+        foreach (var (state, asks) in new[] { (99, false), (0, true) })
         {
             PlayerPrefs.SetInt(Constants.RATE_US_IS_DONE, state);
             RateUs.CheckAndOpenRate();

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,8 +8,7 @@ static class LevelRun
 {
     public static World Play(int level = 0, string remote = null, bool god = false, bool release = false)
     {
-        string file = null;
-        if (remote != null) File.WriteAllText(file = Path.GetTempFileName(), remote);
+        string file = remote == null ? null : World.Remote(remote);
         var w = World.Start(release, file);
         if (level > 0) { PlayerData.SetCurrentLevel(level); w = World.Start(release, file, w.SaveDir); }
         if (god) w.Do("click BtnSettings", "toggle GodMode", "click BtnCloseSub", "wait 0.5");

@@ -9,13 +9,6 @@ using Xunit;
 
 public class ServiceTests
 {
-    static string Remote(string json)
-    {
-        var file = Path.Combine(Directory.CreateTempSubdirectory("remote").FullName, "remote.json");
-        File.WriteAllText(file, json);
-        return file;
-    }
-
     // The lines printed while the commands ran.
     static string[] During(World w, params string[] commands)
     {
@@ -43,7 +36,7 @@ public class ServiceTests
         w.Do("wait 3.5");
         Assert.True(w.Shows("[BtnContinue]")); // ContinueCount 3
 
-        w = World.Start(remote: Remote("{\"ShootDelay\": 1.5, \"ContinueCount\": 0}"));
+        w = World.Start(remote: World.Remote("{\"ShootDelay\": 1.5, \"ContinueCount\": 0}"));
         Assert.Contains("[log] Remote data loaded and ready", w.Output);
         Assert.Equal(1, Shots(w));
         GameController.Instance.GameOver();
@@ -55,7 +48,7 @@ public class ServiceTests
     [Fact]
     public void RemoteKeysMergeByTheDefaultsTypeSettingsArePrefixedAndBadValuesAreSkipped()
     {
-        var w = World.Start(remote: Remote("{\"AdSettings\": {\"_DelayBetweenFS\": 20, \"_Bogus\": 3}, \"EarnCoinCount\": \"700\"," +
+        var w = World.Start(remote: World.Remote("{\"AdSettings\": {\"_DelayBetweenFS\": 20, \"_Bogus\": 3}, \"EarnCoinCount\": \"700\"," +
             " \"EarnCoinByTime\": \"2.5\", \"NoAdsPrice\": 5, \"NoSuchKey\": 1, \"LevelDatas\": \"not json\", \"ShopDatas\": \"<xml/>\"}"));
         Assert.Equal(20, RemoteCfg.GetInt(RemoteKey.Ad_DelayBetweenFS));
         Assert.Equal(30, RemoteCfg.GetInt(RemoteKey.Ad_DelayBetweenRVAndFS));
@@ -71,14 +64,14 @@ public class ServiceTests
     [Fact]
     public void CachedValuesOutliveAFailedFetchAndAFetchThatNeverEndsIsWaitedForTenSeconds()
     {
-        var w = World.Start(remote: Remote("{\"ContinueCount\": 5}"));
+        var w = World.Start(remote: World.Remote("{\"ContinueCount\": 5}"));
         Assert.True(Time.time < 1);
         Assert.Contains("[log] RemoteCfg.loaded", w.Output);
         World.Start(saveDir: w.SaveDir);
         Assert.Equal(5, RemoteCfg.GetInt(RemoteKey.ContinueCount));
 
         // A …Settings value that is not a JSON object stops the fetch before it ends.
-        w = World.Start(remote: Remote("{\"AdSettings\": \"oops\"}"));
+        w = World.Start(remote: World.Remote("{\"AdSettings\": \"oops\"}"));
         Assert.DoesNotContain("[log] RemoteCfg.loaded", w.Output);
         Assert.True(Time.time >= 10);
         Assert.Equal(3, RemoteCfg.GetInt(RemoteKey.ContinueCount));
@@ -210,7 +203,7 @@ public class ServiceTests
         GameController.Instance.GameOver();
         Assert.Contains("[vibrate] 1000 ms", During(w, "wait 2"));
 
-        w = World.Start(remote: Remote("{\"ActiveVibrate\": 0}"));
+        w = World.Start(remote: World.Remote("{\"ActiveVibrate\": 0}"));
         Shots(w);
         Assert.Contains("[sound] wood_break.mp3", w.Output);
         Assert.DoesNotContain("[vibrate] 30 ms", w.Output);

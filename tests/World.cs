@@ -67,6 +67,14 @@ public sealed class World
         return world;
     }
 
+    // A Remote Config file holding the JSON given, for the Firebase stand-in to serve.
+    public static string Remote(string json)
+    {
+        var file = Path.Combine(Directory.CreateTempSubdirectory("remote").FullName, "remote.json");
+        File.WriteAllText(file, json);
+        return file;
+    }
+
     public World Do(params string[] commands)
     {
         foreach (var c in commands) Host.Execute(c);

@@ -32,7 +32,6 @@ public class IronSource
     public void loadInterstitial()
     {
         interstitialReady = true;
-        IronSourceEvents.InterstitialReady();
     }
 
     public bool isInterstitialReady() { return interstitialReady; }
@@ -57,7 +56,6 @@ public static class IronSourceEvents
     public static event Action onRewardedVideoAdClosedEvent;
     public static event Action<IronSourcePlacement> onRewardedVideoAdRewardedEvent;
     public static event Action<IronSourceError> onRewardedVideoAdShowFailedEvent;
-    public static event Action onInterstitialAdReadyEvent;
     public static event Action onInterstitialAdShowSucceededEvent;
     public static event Action onInterstitialAdClosedEvent;
     public static event Action<IronSourceError> onInterstitialAdShowFailedEvent;
@@ -66,7 +64,6 @@ public static class IronSourceEvents
     internal static void RewardedVideoClosed() { onRewardedVideoAdClosedEvent?.Invoke(); }
     internal static void RewardedVideoRewarded(IronSourcePlacement placement) { onRewardedVideoAdRewardedEvent?.Invoke(placement); }
     internal static void RewardedVideoShowFailed(IronSourceError error) { onRewardedVideoAdShowFailedEvent?.Invoke(error); }
-    internal static void InterstitialReady() { onInterstitialAdReadyEvent?.Invoke(); }
     internal static void InterstitialShowSucceeded() { onInterstitialAdShowSucceededEvent?.Invoke(); }
     internal static void InterstitialClosed() { onInterstitialAdClosedEvent?.Invoke(); }
     internal static void InterstitialShowFailed(IronSourceError error) { onInterstitialAdShowFailedEvent?.Invoke(error); }
