@@ -46,7 +46,7 @@ public class HostWorld
                 if (button == null) Engine.Print("no button " + arg);
                 // As Unity's event system does, an exception in a click is logged and play goes on.
                 else if (button.interactable)
-                    try { button.onClick.Invoke(); } catch (Exception e) { Debug.LogException(e); }
+                    try { EventSystem.current.currentSelectedGameObject = button.gameObject; button.onClick.Invoke(); } catch (Exception e) { Debug.LogException(e); }
                 Engine.Step();
                 break;
             case "hold":

@@ -109,7 +109,8 @@ public class AnalyticHelper : MonoBehaviour
 
     /// <summary>
     /// Screen and popup are kept separately. Passing LOCATION_NAME.POPUP_CLOSE with isPopup = true
-    /// clears the popup, so the screen is reported again.
+    /// clears the popup, so the screen is reported again; with no popup open, each new screen is
+    /// reported.
     /// </summary>
     public void SetCurrentLocation(LOCATION_NAME location, bool isPopup = false)
     {
@@ -125,6 +126,10 @@ public class AnalyticHelper : MonoBehaviour
         if (current_popup != LOCATION_NAME.POPUP_CLOSE)
         {
             Screen(location);
+        }
+        else
+        {
+            Screen(current_location);
         }
     }
 

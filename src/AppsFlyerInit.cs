@@ -90,7 +90,7 @@ public class AppsFlyerInit : MonoBehaviour
             {
                 if (videoAds > max) return "N";
 
-                videoAds = videoAds / N * N + N;
+                videoAds = (videoAds + N - 1) / N * N;
             }
 
         }

@@ -27,7 +27,8 @@ public class AudioPlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// All state is static. A second instance neither initializes nor destroys itself.
+    /// All state is static, made by the first instance and released when it is destroyed. A second
+    /// instance neither initializes nor releases it, nor destroys itself.
     /// </summary>
     void Awake()
     {
@@ -59,8 +60,9 @@ public class AudioPlayer : MonoBehaviour
         androidMediaPlayer = new AndroidJavaObject("android.media.MediaPlayer");
     }
 
-    void Destroy()
+    void OnDestroy()
     {
+        if (instance != this) return;
         if (androidMediaPlayer != null)
         {
             androidMediaPlayer.Call("release");
@@ -127,6 +129,7 @@ public class AudioPlayer : MonoBehaviour
 
 							int priority = 1;
                         	int id = androidSoundPool.Call<int>("load", result, priority);
+                        	result.Call("close");
                         	// An id of 0 is treated as failure. The name stays unrecorded, so a
                         	// later Load tries again.
                         	if (id != 0)

@@ -231,7 +231,7 @@ public class DataController : MonoBehaviour
                 ThemeVariation shopItem = new ThemeVariation(rawData[i]);
                 GameSupport.Instance.listThemeVariation.Add(shopItem);
             }
-            Debug.Log("Loaded " + GSetting.ListShopItem.Count + " shop item");
+            Debug.Log("Loaded " + GameSupport.Instance.listThemeVariation.Count + " theme");
         }
         catch (System.Exception e)
         {

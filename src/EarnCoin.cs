@@ -44,6 +44,7 @@ public class EarnCoin : SettingUI
         earnCoinByTime = isEarnCoinByTime;
         earnGold = gold;
         lbGold.text = gold.ToString();
+        btnX2Gold.interactable = btnClaim.interactable = btnClaimSolo.interactable = true;
 
         if (isEarnCoinByTime) {
             btnHome.gameObject.SetActive(true);
@@ -108,10 +109,12 @@ public class EarnCoin : SettingUI
 	}
 
 	/// <summary>
-	/// Any exception is swallowed. If one is thrown before AutoClose is started, the popup stays
-	/// open.
+	/// The reward buttons stay disabled until the next Init, so a second tap can't add the reward
+	/// again. Any exception is swallowed. If one is thrown before AutoClose is started, the popup
+	/// stays open.
 	/// </summary>
 	void RunEarnAnimation(int gold) {
+        btnX2Gold.interactable = btnClaim.interactable = btnClaimSolo.interactable = false;
         try {
             var sourcePosStar = FlatEffect.WorldToAnimationPos(UISupport.Instance.uiCamera.WorldToScreenPoint(UISupport.Instance.goldBar.position));
             Vector3 targetPos = FlatEffect.WorldToAnimationPos(UISupport.Instance.uiCamera.WorldToScreenPoint(sprBigGold.transform.position));

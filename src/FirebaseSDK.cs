@@ -38,7 +38,8 @@ public class FirebaseSDK : MonoBehaviour {
 		// RemoteCfg.instance must exist from its Awake, which runs before any Start in the scene.
 		Firebase.DependencyStatus dependencyStatus = Firebase.FirebaseApp.CheckDependencies();
 		if (dependencyStatus != Firebase.DependencyStatus.Available) {
-			// This continuation runs as a task, not inside a Unity frame.
+			// This continuation runs on the main thread, in a later frame, since it goes on to the
+			// remote config load.
 			Firebase.FirebaseApp.FixDependenciesAsync().ContinueWith(task => {
 				dependencyStatus = Firebase.FirebaseApp.CheckDependencies();
 				if (dependencyStatus == Firebase.DependencyStatus.Available) {
@@ -49,7 +50,7 @@ public class FirebaseSDK : MonoBehaviour {
 					// values.
 					RemoteCfg.instance.EndLoad();
 				}
-			});
+			}, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
 		} else {
 			InitializeFirebase();
 		}

@@ -135,16 +135,25 @@ public class FlatEffect : MonoBehaviour {
 		return animPos;
 	}
 
+	Coroutine shake;
+	Transform shakeTransform;
+	Quaternion shakeRotation;
+
 	public void Shake(Transform transform, float timer) {
-		// StopCoroutine gets a new enumerator here, not the one that is running, so a shake
-		// already in progress is not stopped by this call.
-		StopCoroutine(_Shake(transform, timer));
-		StartCoroutine(_Shake(transform, timer));
+		// A shake still running on this transform is stopped and its rotation put back first, so the
+		// new shake starts from the untilted rotation.
+		if (shakeTransform == transform) {
+			StopCoroutine(shake);
+			transform.rotation = shakeRotation;
+		}
+		shake = StartCoroutine(_Shake(transform, timer));
 	}
 
 	IEnumerator _Shake(Transform transform, float timer) {
 		float shakeRange = 20f;
 		Quaternion originalRotation = transform.rotation;
+		shakeTransform = transform;
+		shakeRotation = originalRotation;
 		if (timer > 0.0f) {
 			float t = 0.0f;
 			while (t < 1.0f) {
@@ -152,10 +161,11 @@ public class FlatEffect : MonoBehaviour {
 				// a random offset between -10 and 10.
 				t += Time.deltaTime * (1 / timer);
 				float z = Random.value * shakeRange - shakeRange / 2;
-				transform.eulerAngles = new Vector3(originalRotation.x, originalRotation.y, originalRotation.z + z);
+				transform.eulerAngles = originalRotation.eulerAngles + new Vector3(0, 0, z);
 				yield return null;
 			}
 		}
 		transform.rotation = originalRotation;
+		shakeTransform = null;
 	}
 }

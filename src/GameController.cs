@@ -129,7 +129,7 @@ public class GameController : MonoBehaviour
 
             if (Input.GetMouseButton(0))
             {
-                if (timer <= 0 && EventSystem.current.name != "BtnHome")
+                if (timer <= 0 && EventSystem.current.currentSelectedGameObject != btnHome.gameObject)
                 {
                     FireBullet();
                 }
@@ -977,7 +977,7 @@ public class GameController : MonoBehaviour
             {
                 t += Time.deltaTime / timer;
                 float _shakeRange = Random.value * shakeRange - shakeRange / 2.0f;
-                transform.eulerAngles = new Vector3(originalRotation.x, originalRotation.y, originalRotation.z + _shakeRange);
+                transform.eulerAngles = originalRotation.eulerAngles + new Vector3(0, 0, _shakeRange);
 
                 yield return null;
             }

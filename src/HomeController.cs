@@ -250,9 +250,7 @@ public class HomeController : MonoBehaviour
             {
                 t += Time.deltaTime / timer;
                 float z = UnityEngine.Random.value * shakeRange - shakeRange / 2;
-                // The quaternion's x, y, z parts are used here as Euler angles, so the shaken
-                // angle is based on those components rather than on degrees.
-                transform.eulerAngles = new Vector3(originalRotation.x, originalRotation.y, originalRotation.z + z);
+                transform.eulerAngles = originalRotation.eulerAngles + new Vector3(0, 0, z);
                 yield return null;
             }
         }

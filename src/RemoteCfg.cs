@@ -99,8 +99,8 @@ public class RemoteCfg : MonoBehaviour
 		// A zero cache expiration asks for fresh values on every call. Throttling is reported
 		// through LastFetchStatus below.
 		System.Threading.Tasks.Task fetchTask = FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-		// FetchComplete runs as a task continuation, not inside a Unity frame.
-		return fetchTask.ContinueWith(FetchComplete);
+		// FetchComplete runs on the main thread, in a later frame, since it writes PlayerPrefs.
+		return fetchTask.ContinueWith(FetchComplete, TaskScheduler.FromCurrentSynchronizationContext());
 	}
 
 	void FetchComplete(Task fetchTask)

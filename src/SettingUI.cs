@@ -22,6 +22,8 @@ public class SettingUI : MonoBehaviour
 
     private Vector3 startPos;
     private Vector3 endPos;
+    private Coroutine moveOut;
+    private Coroutine fadeOut;
 
     [HideInInspector]
     public Button btnClose;
@@ -122,6 +124,11 @@ public class SettingUI : MonoBehaviour
 
     public void ShowUI()
     {
+        // A close still sliding or fading out is stopped first, so it can't hide the window again.
+        if (moveOut != null)
+            StopCoroutine(moveOut);
+        if (fadeOut != null)
+            StopCoroutine(fadeOut);
         window.gameObject.SetActive(true);
         switch (windowAnimation)
         {
@@ -150,11 +157,11 @@ public class SettingUI : MonoBehaviour
         switch (windowAnimation)
         {
             case WAnimation.MOVE:
-                StartCoroutine(_MoveOut(moveTime));
+                moveOut = StartCoroutine(_MoveOut(moveTime));
                 break;
             case WAnimation.FADE_MOVE:
-                StartCoroutine(_MoveOut(moveTime));
-                StartCoroutine(_FadeOut(moveTime));
+                moveOut = StartCoroutine(_MoveOut(moveTime));
+                fadeOut = StartCoroutine(_FadeOut(moveTime));
                 break;
             case WAnimation.FADE:
                 FadeOutAll();

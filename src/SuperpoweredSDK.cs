@@ -373,6 +373,7 @@ public class SuperpoweredSDK : MonoBehaviour
                 isReady = false;
             }
         }
+        www.Dispose();
     }
 
     IEnumerator _SmoothStop(float timer)
@@ -393,10 +394,10 @@ public class SuperpoweredSDK : MonoBehaviour
                 yield return null;
             }
         }
-        // Volume is left at 0 and the position rewound to the start.
+        // Volume is left at 0 and the position rewound to the start, still paused.
         PauseMusic();
         SetVolume(destination);
-        SetPosition(0.0f);
+        SetPosition(0.0f, true);
     }
 
     IEnumerator _SmoothPlay(float timer)

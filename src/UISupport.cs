@@ -40,11 +40,14 @@ public class UISupport : MonoBehaviour
 
     private void Awake()
     {
-        // Only the first instance is stored in Instance, but every copy is kept across scene
-        // loads.
+        // Only the first instance is kept across scene loads; a later copy destroys itself.
         if (Instance == null)
         {
             Instance = this;
+        }
+        else
+        {
+            Destroy(this.gameObject);
         }
         DontDestroyOnLoad(this.gameObject);
     }
@@ -106,11 +109,15 @@ public class UISupport : MonoBehaviour
         {
             case POPUP_PAUSE:
                 // The pause popup is always instantiated, but it is initialized only while
-                // isPausePopupShow is false.
+                // isPausePopupShow is false; otherwise the copy is destroyed.
                 if (isPausePopupShow == false)
                 {
                     PauseGame pause = clone.GetComponent<PauseGame>();
                     pause.Init();
+                }
+                else
+                {
+                    Destroy(clone);
                 }
                 yield break;
             case POPUP_NOT_ENOUGH_GOLD:

@@ -133,7 +133,7 @@ public class HomeTests
 
         w.Do("click BtnGift", "wait 0.5");
         Assert.True(w.Shows("LbGold: 400"));
-        w.Do("click BtnClaim", "wait 0.2");
+        w.Do("click BtnClaim", "click BtnClaim", "wait 0.2");
         Assert.Equal(400, PlayerData.GetGold());
         Assert.True(w.Shows("Value: 0"));   // the bar counts as the coins land
         Assert.Contains(FlatEffect.Instance.GetComponentsInChildren<UnityEngine.UI.Image>(), c => c.name.StartsWith("Coin"));

@@ -93,6 +93,11 @@ public class ServiceTests
         Assert.StartsWith("[firebase] event game_start ", sent[1]);
         Assert.Contains("[firebase] event game_replay {location=POPUP_CLOSE, level=0}", sent);
         Assert.DoesNotContain(sent, l => l.Contains("game_continue"));
+        // A new screen is reported, then a popup over it, then the screen again once the popup closes.
+        AnalyticHelper.instance.SetCurrentLocation(LOCATION_NAME.HOME);
+        AnalyticHelper.instance.SetCurrentLocation(LOCATION_NAME.SHOP, true);
+        AnalyticHelper.instance.SetCurrentLocation(LOCATION_NAME.POPUP_CLOSE, true);
+        Assert.Equal(new[] { "HOME}", "SHOP}", "HOME}" }, Engine.Output.Where(l => l.StartsWith("[firebase] event screen {item_name=")).Select(l => l.Substring(35)));
 
         w = World.Start(test: true);
         Assert.Contains("[log] AppflyerEvent: new_firstopen", w.Output);
@@ -150,6 +155,14 @@ public class ServiceTests
         c = sm.channel;
         Assert.DoesNotContain(During(w, "click BtnClose", "click BtnPlay", "wait 1", "hold 1"), l => l.StartsWith("[sound]"));
         Assert.Equal(c, sm.channel);
+
+        // Destroying the player releases the native sound pool: nothing plays through it after.
+        PlayerData.SetSoundVolume(1);
+        UnityEngine.Object.Destroy(sm.gameObject);
+        w.Do("wait 0.02");
+        from = Engine.Output.Count;
+        AudioPlayer.Play(0, "click");
+        Assert.Equal(from, Engine.Output.Count);
     }
 
     [Fact]
@@ -172,6 +185,7 @@ public class ServiceTests
         GameController.Instance.GameOver();
         w.Do("wait 1");
         Assert.Equal(0f, music.GetVolume());
+        Assert.False(music.IsPlaying());
     }
 
     [Fact]

@@ -19,5 +19,10 @@ public class StartTests
         Assert.True(again.Shows("LbLevel: LEVEL 3"));
         Assert.True(again.Shows("LbScore: SCORE 17"));
         Assert.True(again.Shows("Value: 250"));
+
+        // The Init scene loaded a second time keeps one UI helper.
+        Engine.LoadScene("Init");
+        again.Do("wait 0.1");
+        Assert.Single(Object.FindObjectsOfType<UISupport>());
     }
 }

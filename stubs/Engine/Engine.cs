@@ -49,6 +49,7 @@ namespace UnityEngine
             toDestroy.Clear(); built.Clear(); scenes.Clear();
             pendingScene = null; building = false; beforeFixedPass = false; firstFrame = true;
             ActiveScene = ""; QuitRequested = false;
+            mainThreadId = Environment.CurrentManagedThreadId;
             lock (printLock) Output.Clear();
             Directory.CreateDirectory(persistentDataPath);
             Application.persistentDataPath = persistentDataPath;
@@ -83,28 +84,29 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) Step();
         }
 
-        // Task continuations that game code schedules during a frame (ContinueWith) run on the frame
-        // loop after Update, as Unity's main-thread dispatch does, not on a worker thread.
-        sealed class MainThread : System.Threading.Tasks.TaskScheduler
+        // Unity's main-thread SynchronizationContext: work posted to it (a continuation scheduled with
+        // TaskScheduler.FromCurrentSynchronizationContext) runs on the frame loop after Update. A plain
+        // ContinueWith runs on a worker thread, as in Unity.
+        sealed class MainThread : System.Threading.SynchronizationContext
         {
-            readonly List<System.Threading.Tasks.Task> queue = new List<System.Threading.Tasks.Task>();
-            protected override void QueueTask(System.Threading.Tasks.Task task) { lock (queue) queue.Add(task); }
-            protected override bool TryExecuteTaskInline(System.Threading.Tasks.Task task, bool queued) => !queued && TryExecuteTask(task);
-            protected override IEnumerable<System.Threading.Tasks.Task> GetScheduledTasks() { lock (queue) return queue.ToArray(); }
+            readonly List<(System.Threading.SendOrPostCallback, object)> queue = new List<(System.Threading.SendOrPostCallback, object)>();
+            public override void Post(System.Threading.SendOrPostCallback d, object state) { lock (queue) queue.Add((d, state)); }
             public void RunPending()
             {
-                System.Threading.Tasks.Task[] due;
+                (System.Threading.SendOrPostCallback d, object state)[] due;
                 lock (queue) { due = queue.ToArray(); queue.Clear(); }
-                foreach (var t in due) TryExecuteTask(t);
+                foreach (var (d, state) in due) d(state);
             }
         }
         static readonly MainThread mainThread = new MainThread();
+        internal static int mainThreadId;
 
         public static void Step()
         {
-            var frame = new System.Threading.Tasks.Task(Frame);
-            frame.RunSynchronously(mainThread);
-            if (frame.IsFaulted) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Throw(frame.Exception.InnerException);
+            var outer = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(mainThread);
+            try { Frame(); }
+            finally { System.Threading.SynchronizationContext.SetSynchronizationContext(outer); }
         }
 
         static void Frame()

@@ -155,6 +155,9 @@ namespace UnityEngine
         static void Write() => File.WriteAllText(FilePath, JsonSerializer.Serialize(store, new JsonSerializerOptions { WriteIndented = true }));
         static void Put<T>(Dictionary<string, T> into, string key, T value)
         {
+            // As in Unity, PlayerPrefs can only be written from the main thread.
+            if (Environment.CurrentManagedThreadId != Engine.mainThreadId)
+                throw new InvalidOperationException("PlayerPrefs can only be written from the main thread.");
             lock (gate)
             {
                 store.ints.Remove(key); store.floats.Remove(key); store.strings.Remove(key);
@@ -263,6 +266,8 @@ namespace UnityEngine
             if (File.Exists(path)) data = File.ReadAllBytes(path);
             else error = "Couldn't open file " + path;
         }
+
+        public void Dispose() { }
 
         public AudioClip GetAudioClip() =>
             new AudioClip(Uri.UnescapeDataString(Path.GetFileNameWithoutExtension(url)), Math.Max(1f, data.Length / 16000f));

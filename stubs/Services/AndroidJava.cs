@@ -68,6 +68,8 @@ namespace UnityEngine
                     return 0L;
                 case "android.content.res.AssetFileDescriptor.getLength":
                     return length;
+                case "android.content.res.AssetFileDescriptor.close":
+                    return null;
                 case "android.content.res.AssetFileDescriptor.getFileDescriptor":
                     return new AndroidJavaObject("java.io.FileDescriptor", asset, length);
                 case "android.media.MediaPlayer.setDataSource":
