@@ -739,7 +739,7 @@ public class GameController : MonoBehaviour
             isBossExplore = false;
         }
 
-        if (currStage == stageDatas.Count - 1)
+        if (currStage == stageDatas.Count - 1 && GSetting.CurrLevelData.bossTime > 0)
         {
             bossTimer = 0;
             isCountTimer = true;

@@ -28,6 +28,16 @@ public class EndLevelTests
         Assert.Equal(2, gc.GetScore());
         w.Do("wait 5");
         Assert.False(LevelRun.Open(EndLevel.Instance));
+
+        // A continue on the last stage of a level with no boss timer starts none, even with the
+        // 30 s timer of the boss level before it (level 2, lost on its last stage) left over.
+        w = LevelRun.Play(2).Do("key N", "wait 1.5", "key N", "wait 2");
+        gc = GameController.Instance;
+        gc.GameOver();
+        w.Do("wait 6", "click BtnForceNextLevel", "wait 1.5", "key N", "wait 1.5", "key N", "wait 1.5");
+        gc.GameOver();
+        w.Do("wait 2", "click BtnContinue", "wait 32");
+        Assert.True(gc.isPlaying && !LevelRun.Open(ContinuePlay.Instance));
     }
 
     [Fact]
