@@ -97,7 +97,7 @@ public class ServiceTests
         AnalyticHelper.instance.SetCurrentLocation(LOCATION_NAME.HOME);
         AnalyticHelper.instance.SetCurrentLocation(LOCATION_NAME.SHOP, true);
         AnalyticHelper.instance.SetCurrentLocation(LOCATION_NAME.POPUP_CLOSE, true);
-        Assert.Equal(new[] { "HOME}", "SHOP}", "HOME}" }, Engine.Output.Where(l => l.StartsWith("[firebase] event screen {item_name=")).Select(l => l.Substring(35)));
+        Assert.Equal(new[] { "HOME", "SHOP", "HOME" }.Select(s => "[firebase] event screen {item_name=" + s + "}"), Engine.Output.Where(l => l.StartsWith("[firebase] event screen ")));
 
         w = World.Start(test: true);
         Assert.Contains("[log] AppflyerEvent: new_firstopen", w.Output);
